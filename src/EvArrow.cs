@@ -1,4 +1,4 @@
-using Evolution.EvGame.EvParty.EvPartyGlobal;
+using static Evolution.EvGame.EvParty.EvPartyGlobal;
 using Evolution.EvGraphics;
 using Evolution.EvInput;
 using Evolution.EvShaders;

@@ -1,13 +1,13 @@
 using System;
 using Evolution.EvGraphics;
-using Evolution.EvGameState.EvMenuPage;
+
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Content;
-using Evolution.EvCollision.EvShape;
-using Evolution.EvCameraParam;
+
+
 using Evolution.EvGame;
 using Evolution.EvGraphics.EvParticles;
 using System.IO;
@@ -17,7 +17,7 @@ using Microsoft.Xna.Framework.Net;
 
 using Evolution.EvGameState;
 using Evolution.EvGameState.EvNetworkScreens;
-using Evolution.EvGameState.EvNetworkMessage;
+
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Evolution

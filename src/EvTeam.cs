@@ -1,7 +1,7 @@
 using Evolution.EvGraphics.EvParticles;
 using Evolution.EvGame.EvParty;
 using Evolution.EvSettings;
-using Evolution.EvGame.EvParty.EvPartyGoal;
+
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 

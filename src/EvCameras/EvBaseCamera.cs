@@ -1,5 +1,5 @@
 using System;
-using Evolution.EvControllers;
+
 using Evolution.EvInput;
 
 using Microsoft.Xna.Framework;

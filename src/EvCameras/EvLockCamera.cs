@@ -10,12 +10,12 @@ using Evolution.EvGraphics;
 using System;
 using Evolution.EvHelpers;
 using Evolution.EvInput;
-using Evolution.EvCollision;
+
 using Evolution.EvPhysics;
 using Microsoft.Xna.Framework.Input;
-using Evolution.EvEntities;
+
 using Evolution.EvGame;
-using Evolution.EvEntities.EvPlayer;
+
 
 namespace Evolution.EvCameras
 {

@@ -1,13 +1,13 @@
 namespace Evolution.EvGame
 {
-    using Evolution.EvCameras;
-    using Evolution.EvGraphics;
-    using Evolution.EvGraphics.EvParticles;
-    using Evolution.EvGame.EvParty;
+    using global::Evolution.EvCameras;
+    using global::Evolution.EvGraphics;
+    using global::Evolution.EvGraphics.EvParticles;
+    using global::Evolution.EvGame.EvParty;
     using EvolvA;
-    using Evolution.EvMath;
-    using Evolution.EvPhysics;
-    using Evolution.EvSound;
+
+    using global::Evolution.EvPhysics;
+    using global::Evolution.EvSound;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
@@ -1184,11 +1184,11 @@ namespace Evolution.EvGame
             }
         }
 
-        public double Radius
+        public float Radius
         {
             get
             {
-                return this.m_collision_sphere.m_radius;
+                return (float)this.m_collision_sphere.m_radius;
             }
         }
 

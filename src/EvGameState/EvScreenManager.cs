@@ -5,8 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using System.Diagnostics;
 using Evolution.EvHelpers;
-using Evolution.EvXmlResources;
-using Evolution.EvGameState.EvMenus;
+
+
 using Evolution.EvGame.EvParty;
 
 namespace Evolution.EvGameState

@@ -1,4 +1,4 @@
-using System;
+using static global::Evolution.Evolution; using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -172,8 +172,8 @@ namespace Evolution.EvGraphics
                                 Vector2 a_position,
                                 Color a_color,
                                 EvFontAlignment an_alignment,
-                                int a_font_index,
-                                float a_font_size)
+                                int a_font_index = 0,
+                                float a_font_size = 1f)
         {
             Vector2 text_measure = Vector2.Zero;
             // TopLeft needs no offset, so it skips measuring; measuring also fails if the fonts
@@ -253,11 +253,11 @@ namespace Evolution.EvGraphics
                                 Vector2 a_position,
                                 Color a_color,
                                 int a_font_index,
-                                float a_font_size)
+                                float a_font_size = 1f)
         {
             EvTextToRender text_to_render = new EvTextToRender(a_position, a_sprite_scale, a_text, a_color, a_font_index, a_font_size, a_sprite, true);
             m_texts_to_render_list.Add(text_to_render);
-        }
+        } public void DrawString(Texture2D a_sprite, float a_sprite_scale, string a_text, Vector2 a_position, Color a_color, EvFontAlignment an_alignment, float a_font_size = 1f, bool a_left_align = true) { DrawString(a_sprite, a_sprite_scale, a_text, a_position, a_color, 0, a_font_size, a_left_align); }
 
         /// <summary>
         /// Fonts are loaded only if the global resource manager exists; otherwise the array stays

@@ -113,7 +113,7 @@ namespace Evolution.EvGraphics
         /// <param name="a_color">Color</param>
         /// <param name="a_blend_mode">Blend Mode</param>
         /// <param name="a_IsRatioCorrect">The image is deported to center depending on the ratio, like the rest of the UI</param>
-        public void RenderOnScreen(Rectangle a_destination, Color a_color, SpriteBlendMode a_blend_mode, bool a_IsRatioCorrect)
+        public void RenderOnScreen(Rectangle a_destination, Color a_color, SpriteBlendMode a_blend_mode, bool a_IsRatioCorrect = true)
         {
             Evolution.SpriteManager.AddSpriteToRender(this, a_destination, a_color, a_blend_mode, a_IsRatioCorrect);
         }

@@ -4,8 +4,8 @@ using System.Reflection;
 
 using EvolvA;
 
-using Evolution.EvGraphics.EvCamera;
-using Evolution.EvGraphics.EvEffect;
+
+
 using Evolution.EvInput;
 
 using Microsoft.Xna.Framework;

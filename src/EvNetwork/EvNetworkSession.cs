@@ -20,7 +20,7 @@ using Evolution.EvHelpers;
 using Evolution.EvInput;
 using EvolvA;
 using Evolution.EvGame.EvParty;
-using Evolution.EvGame.EvParty.EvPartyStates;
+
 
 namespace Evolution.EvNetwork
 {

@@ -10,7 +10,7 @@ using Evolution.EvGame.EvParty;
 using Evolution.EvGameState;
 using Evolution.EvHelpers;
 using static Evolution.EvHelpers.EvSkinnedModelHelper;
-using Evolution.EvNetwork.EvMessage;
+
 
 namespace Evolution.EvSettings
 {

@@ -68,14 +68,14 @@ namespace Evolution.EvGame.EvParty
         public EvPartyAnimationHelper(Microsoft.Xna.Framework.Content.ContentManager a_content)
         {
             // Clear runs before any Add, so the animations below are added to an emptied manager.
-            Evolution.EvGraphics.EvAnimationManager.Clear();
+            global::Evolution.EvGraphics.EvAnimationManager.Clear();
 
             for (int i = 0; i < (int)EvPartyAnimationName.LAST_ENTRY; i++)
             {
-                Evolution.EvGraphics.EvAnimation l_animation = new Evolution.EvGraphics.EvAnimation(
+                global::Evolution.EvGraphics.EvAnimation l_animation = new global::Evolution.EvGraphics.EvAnimation(
                     m_animation_names_array[i],
                     a_content);
-                Evolution.EvGraphics.EvAnimationManager.Add(l_animation);
+                global::Evolution.EvGraphics.EvAnimationManager.Add(l_animation);
 
                 switch (i)
                 {

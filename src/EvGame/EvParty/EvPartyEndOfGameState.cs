@@ -1,14 +1,14 @@
-using Microsoft.Xna.Framework;
+using static global::Evolution.Evolution; using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Evolution.EvEffect;
-using Evolution.EvFogOfWar;
+
+
 using Evolution.EvCameras;
 using Evolution.EvInput;
-using Evolution.EvTimeOfDay;
-using Evolution.EvCollisions;
-using Evolution.EvInput.EvXButtons;
-using Evolution.EvInput.EvRButtons;
+
+
+
+
 using Microsoft.Xna.Framework.Input;
 using Evolution.EvGameState;
 using Evolution.EvGameState.EvGameScreens;
@@ -104,7 +104,7 @@ namespace Evolution.EvGame.EvParty
                 ScreenManager.PartyGlobal.MatchIndexes();
 
                 EvLoadingScreen.Load(ScreenManager, true, new EvMusicalBackgroundScreen("MenuBG"),
-                                     new EvPPScreen.EvPPMainMenuScreen(ScreenManager));
+                                     new EvGameState.EvGameScreens.EvPPScreen.EvPPMainMenuScreen(ScreenManager));
             }
         }
 

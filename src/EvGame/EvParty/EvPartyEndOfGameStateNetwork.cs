@@ -1,6 +1,6 @@
-using Evolution.EvGameState.EvGameScreens;
+using static global::Evolution.Evolution; using Evolution.EvGameState.EvGameScreens;
 using NetWork = Microsoft.Xna.Framework.Net;
-using Evolution.EvIO;
+
 using Microsoft.Xna.Framework.Input;
 
 namespace Evolution.EvGame.EvParty
@@ -38,7 +38,7 @@ namespace Evolution.EvGame.EvParty
                 ScreenManager.PartyGlobal.MatchIndexes();
 
                 EvLoadingScreen.Load(ScreenManager, true, new EvMusicalBackgroundScreen("MenuBG"),
-                                     new EvPPScreen.EvPPMainMenuScreen(ScreenManager));
+                                     new EvGameState.EvGameScreens.EvPPScreen.EvPPMainMenuScreen(ScreenManager));
             }
         }
     }

@@ -24,7 +24,7 @@ namespace Evolution.EvGame.EvParty
         {
             Lottery = 0,
             PurePetanque,
-            RealSize
+            RealSize, TestingAIDecisions
         }
 
         public enum EvPartyGameType

@@ -198,7 +198,7 @@ namespace Evolution.EvGame.EvParty
             // Tinting with white keeps the texture colours and only applies the fade alpha of the
             // party transition.
             Color white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
-            m_wood_score_texture.RenderOnScreen(rect, white_saturation, SpriteBlendMode.Alpha, false);
+            m_wood_score_texture.RenderOnScreen(rect, white_saturation, SpriteBlendMode.AlphaBlend, false);
 
             Rectangle balls_display_size = m_ball_texture.TextureRectangle;
 
@@ -223,7 +223,7 @@ namespace Evolution.EvGame.EvParty
                 {
                     balls_display_size.X = Player0FacePos.X + (i * m_ball_texture.TextureRectangle.Width);
                     balls_display_size.Y = Player0FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
 
@@ -246,7 +246,7 @@ namespace Evolution.EvGame.EvParty
                     // The ball row height uses team 0 player 0's face height for every slot, so
                     // all rows line up at one height.
                     balls_display_size.Y = Player1FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
 
@@ -266,7 +266,7 @@ namespace Evolution.EvGame.EvParty
                 {
                     balls_display_size.X = Player2FacePos.X + (i * m_ball_texture.TextureRectangle.Width);
                     balls_display_size.Y = Player2FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
             //balls of the player 2
@@ -286,7 +286,7 @@ namespace Evolution.EvGame.EvParty
                 {
                     balls_display_size.X = Player3FacePos.X + (i * m_ball_texture.TextureRectangle.Width);
                     balls_display_size.Y = Player3FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
 
@@ -306,7 +306,7 @@ namespace Evolution.EvGame.EvParty
                 {
                     balls_display_size.X = Player4FacePos.X + (i * m_ball_texture.TextureRectangle.Width);
                     balls_display_size.Y = Player4FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
 
@@ -325,7 +325,7 @@ namespace Evolution.EvGame.EvParty
                 {
                     balls_display_size.X = Player5FacePos.X + (i * m_ball_texture.TextureRectangle.Width);
                     balls_display_size.Y = Player5FacePos.Y + m_party.Teams[0].Players[0].FaceHeight - BALL_OFFSET_Y;
-                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.Alpha);
+                    m_ball_texture.RenderOnScreen(balls_display_size, white_saturation, SpriteBlendMode.AlphaBlend);
                 }
             }
 
@@ -353,7 +353,7 @@ namespace Evolution.EvGame.EvParty
                 size.Y = PlayerStand.Y;
                 size.Width = m_stand_texture.TextureRectangle.Width;
                 size.Height = m_stand_texture.TextureRectangle.Height;
-                m_stand_texture.RenderOnScreen(size, white_saturation, SpriteBlendMode.Alpha);
+                m_stand_texture.RenderOnScreen(size, white_saturation, SpriteBlendMode.AlphaBlend);
             }
             else
             {
@@ -362,7 +362,7 @@ namespace Evolution.EvGame.EvParty
                 size.Y = PlayerStand.Y;
                 size.Width = m_sit_texture.TextureRectangle.Width;
                 size.Height = m_sit_texture.TextureRectangle.Height;
-                m_sit_texture.RenderOnScreen(size, white_saturation, SpriteBlendMode.Alpha);
+                m_sit_texture.RenderOnScreen(size, white_saturation, SpriteBlendMode.AlphaBlend);
             }
         }
 
@@ -1243,11 +1243,11 @@ namespace Evolution.EvGame.EvParty
             // Each team shows a star once it has won a set.
             if (m_party.TeamHasWonASet(0))
             {
-                m_star_won_set_texture.RenderOnScreen(WON_SET_STAR_TEAM_0_POS, white_saturation, SpriteBlendMode.Alpha);
+                m_star_won_set_texture.RenderOnScreen(WON_SET_STAR_TEAM_0_POS, white_saturation, SpriteBlendMode.AlphaBlend);
             }
             if (m_party.TeamHasWonASet(1))
             {
-                m_star_won_set_texture.RenderOnScreen(WON_SET_STAR_TEAM_1_POS, white_saturation, SpriteBlendMode.Alpha);
+                m_star_won_set_texture.RenderOnScreen(WON_SET_STAR_TEAM_1_POS, white_saturation, SpriteBlendMode.AlphaBlend);
             }
         }
 

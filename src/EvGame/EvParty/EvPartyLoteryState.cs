@@ -1,5 +1,5 @@
 using Evolution;
-using Evolution.EvAudio;
+
 using Evolution.EvCameras;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

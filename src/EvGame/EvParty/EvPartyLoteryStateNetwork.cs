@@ -1,6 +1,6 @@
 using Evolution;
 using Evolution.EvCameras;
-using Evolution.EvAudio;
+
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

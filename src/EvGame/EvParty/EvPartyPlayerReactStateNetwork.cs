@@ -1,5 +1,5 @@
 using Evolution;
-using Evolution.EvGameMap;
+
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

@@ -1,4 +1,4 @@
-using Evolution.EvGame.EvMode;
+
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

@@ -1,9 +1,9 @@
 using Microsoft.Xna.Framework.Graphics;
-using Evolution.EvGame.EvTutorial;
-using Evolution.EvGame.EvCharacter;
+
+
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Evolution.EvGraphics.EvParticle;
+
 
 namespace Evolution.EvGame.EvParty
 {

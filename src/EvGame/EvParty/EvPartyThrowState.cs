@@ -7,9 +7,9 @@
  */
 #region USING
 
-using Evolution.EvCameras;
-using Evolution.EvHUD;
-using Evolution.EvParty;
+using static global::Evolution.Evolution; using Evolution.EvCameras;
+
+
 using Evolution.EvSound;
 
 #endregion

@@ -13,7 +13,7 @@
 
 #endregion
 
-namespace Evolution.EvGame.EvParty
+using static global::Evolution.Evolution; namespace Evolution.EvGame.EvParty
 {
     class EvPartyThrowStateNetwork : EvPartyThrowState
     {

@@ -1,7 +1,7 @@
-using EvAudio;
+
 
 using Evolution.EvCameras;
-using Evolution.EvMenu.EvMenuPartyPause;
+
 using Evolution.EvPhysics;
 
 using Microsoft.Xna.Framework;
@@ -36,7 +36,7 @@ namespace Evolution.EvGame.EvParty {
 
             // In pétanque the team draw must happen first, so the state hands over to the draw
             // state and skips the turn setup.
-            if (Evolution.ScreenManager.PartyGlobal.m_game_mode == EvPartyGlobal.GameMode.PENTANQUE && m_party.CurrentTeamLotteryOccured == false) {
+            if (Evolution.ScreenManager.PartyGlobal.m_game_mode == EvPartyGlobal.EvPartyGameMode.Lottery && m_party.CurrentTeamLotteryOccured == false) {
                 m_party.SetHumanPlayerAsCurrent();
                 m_state_manager.SetLoteryState();
                 return;
@@ -126,7 +126,7 @@ namespace Evolution.EvGame.EvParty {
         public override void Start() {
             m_party.VibrateToWarnPlayer();
 
-            if (Evolution.ScreenManager.PartyGlobal.m_game_mode == EvPartyGlobal.GameMode.PENTANQUE && m_party.CurrentTeamLotteryOccured == false) {
+            if (Evolution.ScreenManager.PartyGlobal.m_game_mode == EvPartyGlobal.EvPartyGameMode.Lottery && m_party.CurrentTeamLotteryOccured == false) {
                 m_party.SetHumanPlayerAsCurrent();
                 m_state_manager.SetLoteryState();
                 return;

@@ -9,10 +9,10 @@ using Evolution;
 using Evolution.EvHelpers;
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Evolution.EvGame;
-using Evolution.EvDebug;
+
 using Evolution.EvInput;
-using Evolution.EvP2P;
-using Evolution.EvGame.EvSound;
+
+
 using Evolution.EvGame.EvParty;
 using Evolution.EvNetwork;
 using Microsoft.Xna.Framework.GamerServices;
@@ -182,7 +182,7 @@ namespace Evolution.EvGameState.EvGameScreens
             // Adjust the animatino only on X Axes
             float transitionOffset = (float) Math.Pow(  TransitionPosition, 2 );
 
-            if( ScreenState == ScreenState.TransitionOn )
+            if( ScreenState == EvScreenState.TransitionOn )
                 position.X -= transitionOffset * 256;
             else
                 position.X += transitionOffset * 512;

@@ -1,4 +1,4 @@
-using System;
+using static global::Evolution.Evolution; using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Content;
 
 using Evolution.EvHelpers;
 using Evolution.EvInput;
-using Evolution.EvView;
+
 using Evolution.EvGame;
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 

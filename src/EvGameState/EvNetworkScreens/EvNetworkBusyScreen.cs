@@ -9,7 +9,7 @@ using Evolution.EvHelpers;
 using Evolution.EvNetwork;
 using Evolution.EvGame.EvParty;
 using Evolution.EvGraphics;
-using Evolution.EvNetwork.EvXbox;
+
 
 namespace Evolution.EvGameState.EvNetworkScreens
 {

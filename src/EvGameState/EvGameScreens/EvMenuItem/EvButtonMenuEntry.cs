@@ -53,7 +53,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
 
         public override void Draw(EvMenuScreen a_screen, Vector2 a_position, bool an_is_selected, GameTime a_game_time)
         {
-            Color l_color = (an_is_selected) ? EvMenuEntry.SELECTED_ENTRY_COLOR : EvMenuEntry.UNSELECTED_ENTRY_COLOR;
+            Color l_color = (an_is_selected) ? EvMenuEntry.SELECTED_ENTRY_COLOR : UNSELECTED_ENTRY_COLOR;
 
             double time = a_game_time.TotalGameTime.TotalSeconds;
 

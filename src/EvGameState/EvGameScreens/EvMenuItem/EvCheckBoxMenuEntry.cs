@@ -1,4 +1,4 @@
-using Microsoft.Xna.Framework;
+using static global::Evolution.Evolution; using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
 
@@ -94,9 +94,9 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
 
             // Draw string
             if (m_checked)
-                global::Evolution.FontManager.DrawString(GlobalResourcesManager.CheckOn, CHECK_SIZE, Text, Position, color, 1, FONT_SIZE, false);
+                global::Evolution.Evolution.FontManager.DrawString(GlobalResourcesManager.CheckOn, CHECK_SIZE, Text, Position, color, 1, FONT_SIZE, false);
             else
-                global::Evolution.FontManager.DrawString(GlobalResourcesManager.CheckOff, CHECK_SIZE, Text, Position, color, 1, FONT_SIZE, false);
+                global::Evolution.Evolution.FontManager.DrawString(GlobalResourcesManager.CheckOff, CHECK_SIZE, Text, Position, color, 1, FONT_SIZE, false);
 
             // Draw state sentence if selected
             Vector2 textPos;

@@ -11,10 +11,10 @@ using Microsoft.Xna.Framework.GamerServices;
 using Evolution.EvHelpers;
 using Evolution.EvGraphics;
 using Evolution.EvGame;
-using Evolution.EvNetwork.EvLiveServices;
+
 using Evolution.EvInput;
-using Evolution.EvAudioManagement;
-using Evolution.EvStates;
+
+
 
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 {

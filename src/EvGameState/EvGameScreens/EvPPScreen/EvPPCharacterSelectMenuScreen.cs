@@ -1,4 +1,4 @@
-using System;
+using static global::Evolution.Evolution; using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -6,7 +6,7 @@ using Evolution;
 using Evolution.EvHelpers;
 using Evolution.EvInput;
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
-using Evolution.EvGame.EvParty.EvPartyGlobal.EvPartySelectedCharacterAndBall;
+using static Evolution.EvGame.EvParty.EvPartyGlobal.EvPartySelectedCharacterAndBall;
 
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 {

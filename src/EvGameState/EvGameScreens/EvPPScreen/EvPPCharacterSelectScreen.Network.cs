@@ -323,7 +323,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             m_windows_net_session.SetOnServerDisconnected(new EvNetworkSession.EvNetworkEventGamerLeft(this.OnServerDisconnectedStatus));
             m_windows_net_session.HandleServerMsg = this.HandleServerNetworkingMessage;
 
-            if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_local || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_online)
+            if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_local || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_web)
             {
                 ScreenManager.PartyGlobal.m_networked_player_name[0] = ScreenManager.PartyGlobal.m_player_name;
             }
@@ -355,7 +355,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                     m_clients_received_party_globals[i] = false;
                 }
                 m_party_global_msg_sent = false;
-                if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_local || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_online)
+                if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_local || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.Windows_web)
                 {
                     if(m_windows_net_session != null && m_windows_net_session.IsHost == true)
                     {

@@ -1,10 +1,10 @@
 using System;
 using Microsoft.Xna.Framework;
 using Evolution;
-using Evolution.EvGame.EvSound;
-using Evolution.EvGame.EvDifficulty;
+
+
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
-using Evolution.EvUtils;
+
 using Evolution.EvHelpers;
 using Evolution.EvGame.EvParty;
 

@@ -7,7 +7,7 @@
  * count no longer matches the game type. Both then return to the main menu with its music
  * background.
  */
-using System.IO;
+using static global::Evolution.Evolution; using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -17,7 +17,7 @@ using Evolution.EvHelpers;
 using EvolvA;
 using Evolution.EvGame;
 using Evolution.EvGame.EvParty;
-using Evolution.EvGameState.EvGameScreens.EvOptionsScreen;
+
 using Evolution.EvNetwork;
 
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen

@@ -10,11 +10,11 @@ using System.Globalization;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Evolution.EvDebug;
+
 using Evolution.EvGame;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using Evolution.EvUtils;
+
 using Evolution.EvNetwork;
 
 

@@ -33,7 +33,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         {
             // Only player one pauses physics here, yet OnCancel always clears the pause, so
             // closing the menu as another player also unpauses the world.
-            if (Evolution.ScreenManager.PartyGlobal.m_player_type == EvGame.EvParty.EvPartyGlobal.PlayerType.PLAYER_ONE)
+            if (Evolution.ScreenManager.PartyGlobal.m_player_type == EvGame.EvParty.EvPartyGlobal.EvPartyPlayerType.Single)
             {
 				//added, avoid cheating
 				Evolution.PhysicWorld.Pause = true;

@@ -116,7 +116,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         void OnLevel05(object sender, EventArgs e)
         {
             /// random
-            if (ScreenManager.PartyGlobal.m_player_type == EvPartyGlobal.EvPartyPlayerType.Non_Network)
+            if (ScreenManager.PartyGlobal.m_player_type == EvPartyGlobal.EvPartyPlayerType.Single)
             {
                 // Picks among the four real levels only. Index 4 is the Random entry itself, so a
                 // local game never keeps 4.
@@ -299,7 +299,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 
         void LaunchCharacterSelectionScreen()
         {
-            if (ScreenManager.PartyGlobal.m_player_type == EvPartyGlobal.EvPartyPlayerType.Non_Network)
+            if (ScreenManager.PartyGlobal.m_player_type == EvPartyGlobal.EvPartyPlayerType.Single)
             {
                 // A local game goes straight to character selection.
                 EvLoadingScreen.Load(ScreenManager, true, new EvGameScreen[] { new EvPPCharacterSelectScreen("persoBG") });

@@ -3,7 +3,7 @@ using Evolution.EvHelpers;
 using Microsoft.Xna.Framework.Graphics;
 using EvolvA;
 using Evolution.EvGraphics;
-using Evolution.EvGraphics.EvParticle;
+
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Microsoft.Xna.Framework.Input;
 

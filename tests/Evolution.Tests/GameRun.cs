@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework.StandIn;
+using Evolution.EvGame;
+using Xunit;
+
+// The game keeps its state in statics: one game at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Evolution.Tests
+{
+    /// <summary>
+    /// Runs the game as Program.Main does, on simulated time, fed with a script of input commands,
+    /// and gives back the frames it printed.
+    /// </summary>
+    static class GameRun
+    {
+        public class Frame
+        {
+            public double Time;
+            public List<string> Items = new List<string>();
+        }
+
+        /// <summary>The commands of the last script that the game did not reach before it exited.</summary>
+        public static string Unread;
+
+        public static List<Frame> Play(string a_script)
+        {
+            StringWriter l_output = new StringWriter();
+            Host.Input = new StringReader(a_script);
+            Host.Output = l_output;
+            Host.RealTime = false;
+            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+
+            using (EvPetankParty l_game = new EvPetankParty())
+            {
+                l_game.Run();
+            }
+            Unread = Host.Input.ReadToEnd();
+            return Parse(l_output.ToString());
+        }
+
+        static List<Frame> Parse(string a_text)
+        {
+            List<Frame> l_frames = new List<Frame>();
+            foreach (string l_line in a_text.Split('\n'))
+            {
+                if (l_line.StartsWith("--- frame "))
+                {
+                    Frame l_frame = new Frame();
+                    string l_time = l_line.Substring(l_line.IndexOf("t=") + 2).Replace(" s", "");
+                    l_frame.Time = double.Parse(l_time, System.Globalization.CultureInfo.InvariantCulture);
+                    l_frames.Add(l_frame);
+                }
+                else if (l_line.Length > 0 && l_frames.Count > 0)
+                {
+                    l_frames[l_frames.Count - 1].Items.Add(l_line.TrimEnd('\r'));
+                }
+            }
+            return l_frames;
+        }
+
+        /// <summary>The first frame that shows every one of these items.</summary>
+        public static Frame First(List<Frame> a_frames, params string[] an_items)
+        {
+            return a_frames.FirstOrDefault((f) => an_items.All((i) => f.Items.Contains(i)));
+        }
+    }
+}
