@@ -844,7 +844,7 @@ namespace Evolution
                 m_no_sound = m_settings.NO_SOUND;
 
                 // No particles in the game
-                Evolution.m_no_particles = m_settings.NO_BLOOM;
+                Evolution.m_no_particles = m_settings.NO_PARTICLES;
 
                 // No bloom in the game
                 m_no_bloom = m_settings.NO_BLOOM;

@@ -62,6 +62,44 @@ namespace Evolution.Tests
             return l_frames;
         }
 
+        /// <summary>
+        /// Plays a_script as Play does, and calls a_on_update from inside the game loop after each
+        /// update, with the simulated seconds since the start: for tests that set up or read the
+        /// running game.
+        /// </summary>
+        public static List<Frame> Play(string a_script, Action<double> a_on_update)
+        {
+            StringWriter l_output = new StringWriter();
+            Host.Input = new StringReader(a_script);
+            Host.Output = l_output;
+            Host.RealTime = false;
+            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+
+            using (EvPetankParty l_game = new EvPetankParty())
+            {
+                l_game.Components.Add(new Hook(l_game, a_on_update));
+                l_game.Run();
+            }
+            Unread = Host.Input.ReadToEnd();
+            return Parse(l_output.ToString());
+        }
+
+        class Hook : Microsoft.Xna.Framework.GameComponent
+        {
+            Action<double> m_on_update;
+
+            public Hook(Microsoft.Xna.Framework.Game a_game, Action<double> a_on_update) : base(a_game)
+            {
+                m_on_update = a_on_update;
+                UpdateOrder = int.MaxValue;
+            }
+
+            public override void Update(Microsoft.Xna.Framework.GameTime a_time)
+            {
+                m_on_update(a_time.TotalGameTime.TotalSeconds);
+            }
+        }
+
         /// <summary>The first frame that shows every one of these items.</summary>
         public static Frame First(List<Frame> a_frames, params string[] an_items)
         {

@@ -1,4 +1,5 @@
-// Stand-in for XNA 3.1: a session found by NetworkSession.BeginFind, and the list of them.
+// Stand-in for XNA 3.1: a session found by NetworkSession.BeginFind, and the list of them. The
+// stand-in finds at most one: the session hosted on this machine.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,8 +8,16 @@ namespace Microsoft.Xna.Framework.Net
 {
     public sealed class AvailableNetworkSession
     {
-        internal AvailableNetworkSession()
+        NetworkSessionType m_session_type;
+
+        internal AvailableNetworkSession(NetworkSessionType sessionType)
         {
+            m_session_type = sessionType;
+        }
+
+        internal NetworkSessionType SessionType
+        {
+            get { return m_session_type; }
         }
     }
 

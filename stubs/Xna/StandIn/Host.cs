@@ -35,10 +35,10 @@ namespace Microsoft.Xna.Framework.StandIn
         static List<string> s_last = new List<string>();
         static readonly object s_lock = new object();
 
-        /// <summary>Called by SpriteBatch.DrawString.</summary>
+        /// <summary>Called by SpriteBatch.DrawString. A line break prints as \n, so each item keeps one line.</summary>
         public static void RecordString(string text)
         {
-            lock (s_lock) s_current.Add("\"" + text + "\"");
+            lock (s_lock) s_current.Add("\"" + text.Replace("\r", "").Replace("\n", "\\n") + "\"");
         }
 
         /// <summary>Called by SpriteBatch.Draw for a texture that has an asset name.</summary>
