@@ -250,10 +250,9 @@ namespace Evolution.EvAI
         /// </summary>
         protected bool IsEndOfSet()
         {
-            // The returned array is modified in place, so a fresh array per call is assumed;
-            // adding the team totals turns mene points into projected totals, e.g. mene 2 plus
-            // total 11 gives 13.
-            int[] team_score = m_party.GetMeneScore(false) ;
+            // The party's own mene score array is returned, so it is copied before the team totals
+            // turn mene points into projected totals, e.g. mene 2 plus total 11 gives 13.
+            int[] team_score = (int[])m_party.GetMeneScore(false).Clone() ;
             team_score[0] += m_party.Teams[0].Score ;
             team_score[1] += m_party.Teams[1].Score ;
             //Si l'equipe adverse atteint le score de fin de mene
@@ -281,7 +280,7 @@ namespace Evolution.EvAI
         /// <returns></returns>
         protected bool IsCurrentTeamEndOfSet()
         {
-            int[] team_score = m_party.GetMeneScore(false) ;
+            int[] team_score = (int[])m_party.GetMeneScore(false).Clone() ;
             team_score[0] += m_party.Teams[0].Score ;
             team_score[1] += m_party.Teams[1].Score ;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework.StandIn;
 using Evolution.EvGame;
 using Xunit;
@@ -33,6 +34,32 @@ namespace Evolution.Tests
             Host.Output = l_output;
             Host.RealTime = false;
             Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+
+            using (EvPetankParty l_game = new EvPetankParty())
+            {
+                l_game.Run();
+            }
+            Unread = Host.Input.ReadToEnd();
+            return Parse(l_output.ToString());
+        }
+
+        /// <summary>
+        /// As Play, but as a new start of the program on this machine: the user data folder is
+        /// a_folder, kept between runs, and the statics a new process starts without are cleared.
+        /// </summary>
+        public static List<Frame> PlayIn(string a_folder, string a_script)
+        {
+            // Set by the last run: the global resources (their first load reads the party
+            // settings) and the storage device chosen then.
+            foreach (string l_name in new[] { "m_global_resources_manager", "m_storage_device" })
+            {
+                typeof(Evolution).GetField(l_name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+            StringWriter l_output = new StringWriter();
+            Host.Input = new StringReader(a_script);
+            Host.Output = l_output;
+            Host.RealTime = false;
+            Host.UserDataFolder = a_folder;
 
             using (EvPetankParty l_game = new EvPetankParty())
             {
