@@ -69,6 +69,22 @@ namespace Evolution.Tests
             return Parse(l_output.ToString());
         }
 
+        /// <summary>Runs the game as Play does, reading the commands from a_script and printing
+        /// into an_output, which the script may look at while the game runs.</summary>
+        public static List<Frame> Play(TextReader a_script, StringWriter an_output)
+        {
+            Host.Input = a_script;
+            Host.Output = an_output;
+            Host.RealTime = false;
+            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+
+            using (EvPetankParty l_game = new EvPetankParty())
+            {
+                l_game.Run();
+            }
+            return Parse(an_output.ToString());
+        }
+
         static List<Frame> Parse(string a_text)
         {
             List<Frame> l_frames = new List<Frame>();

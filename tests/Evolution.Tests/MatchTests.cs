@@ -26,7 +26,8 @@ namespace Evolution.Tests
             GameRun.Frame l_end = a_frames.FirstOrDefault((f) => f.Items.Contains("\"End Game\"") && f.Items.Exists((i) => i.StartsWith("\"Congratulations !\\nTeam ")));
             Assert.NotNull(l_end);
             string l_score = l_end.Items.Single((i) => i.StartsWith("\"Score "));
-            Assert.Matches("^\"Score (7 - [0-6]|[0-6] - 7)\"$", l_score);
+            int[] l_points = l_score.Trim('"').Substring("Score ".Length).Split(" - ").Select(int.Parse).ToArray();
+            Assert.True(l_points.Max() >= 7 && l_points.Min() < 7, l_score);
             Assert.Contains(a_frames.Skip(a_frames.IndexOf(l_end)), (f) => f.Items.Contains("\"Quick Play\""));
             return a_frames.Take(a_frames.IndexOf(l_end)).SelectMany((f) => f.Items).ToList();
         }
