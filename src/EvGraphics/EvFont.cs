@@ -1,4 +1,5 @@
-using static global::Evolution.Evolution; using System;
+using static global::Evolution.Evolution;
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -257,7 +258,22 @@ namespace Evolution.EvGraphics
         {
             EvTextToRender text_to_render = new EvTextToRender(a_position, a_sprite_scale, a_text, a_color, a_font_index, a_font_size, a_sprite, true);
             m_texts_to_render_list.Add(text_to_render);
-        } public void DrawString(Texture2D a_sprite, float a_sprite_scale, string a_text, Vector2 a_position, Color a_color, EvFontAlignment an_alignment, float a_font_size = 1f, bool a_left_align = true) { DrawString(a_sprite, a_sprite_scale, a_text, a_position, a_color, 0, a_font_size, a_left_align); }
+        }
+
+        /// <summary>
+        /// Icon and text in font 0. Like the other icon overloads, it applies no alignment offset.
+        /// </summary>
+        public void DrawString(Texture2D a_sprite,
+                                float a_sprite_scale,
+                                string a_text,
+                                Vector2 a_position,
+                                Color a_color,
+                                EvFontAlignment an_alignment,
+                                float a_font_size = 1f,
+                                bool a_left_align = true)
+        {
+            DrawString(a_sprite, a_sprite_scale, a_text, a_position, a_color, 0, a_font_size, a_left_align);
+        }
 
         /// <summary>
         /// Fonts are loaded only if the global resource manager exists; otherwise the array stays

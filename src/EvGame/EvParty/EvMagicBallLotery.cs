@@ -12,7 +12,11 @@ namespace Evolution.EvGame.EvParty
     /// This class is responsible to control teh lottery for magic balls.
     /// </summary>
     class EvMagicBallLotery
-    { public const int FIRST_MAGIC_BALL = 0, SECOND_MAGIC_BALL = 1, MAGIC_BALL_NB_ELT = 2;
+    {
+        /// <summary>
+        /// Indexes of a team's two magic-ball slots; MAGIC_BALL_NB_ELT marks that none is selected.
+        /// </summary>
+        public const int FIRST_MAGIC_BALL = 0, SECOND_MAGIC_BALL = 1, MAGIC_BALL_NB_ELT = 2;
         public enum EvMagicBallType
         {
             MAGIC_BALL_ATTRACT_PIG = 0,

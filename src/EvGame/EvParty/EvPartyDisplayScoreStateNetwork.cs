@@ -4,7 +4,8 @@
  * until AreClientsInDisplayScoreState is true, then moves to the end-of-round state when A is
  * pressed or after about ten seconds. Both roles draw the score and run UpdateBase every frame.
  */
-using static global::Evolution.Evolution; using Evolution.EvHelpers;
+using static global::Evolution.Evolution;
+using Evolution.EvHelpers;
 
 using Evolution.EvNetwork;
 using Evolution.EvGameState;

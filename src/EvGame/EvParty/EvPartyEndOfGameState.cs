@@ -1,4 +1,5 @@
-using static global::Evolution.Evolution; using Microsoft.Xna.Framework;
+using static global::Evolution.Evolution;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 

@@ -1,4 +1,5 @@
-using static global::Evolution.Evolution; using Evolution.EvGameState.EvGameScreens;
+using static global::Evolution.Evolution;
+using Evolution.EvGameState.EvGameScreens;
 using NetWork = Microsoft.Xna.Framework.Net;
 
 using Microsoft.Xna.Framework.Input;

@@ -8,7 +8,8 @@
  */
 #region USING
 
-using static global::Evolution.Evolution; using Evolution.EvCameras;
+using static global::Evolution.Evolution;
+using Evolution.EvCameras;
 using Evolution.EvSound;
 using Microsoft.Xna.Framework;
 using Evolution.EvGraphics;

@@ -6,7 +6,8 @@
  * ten-second timeout. Each side resets only after the other confirms, and finished sets also swap
  * a set-score update and its acknowledgment.
  */
-using static global::Evolution.Evolution; namespace Evolution.EvGame.EvParty
+using static global::Evolution.Evolution;
+namespace Evolution.EvGame.EvParty
 {
     internal class EvPartyEndOfMeneStateNetwork : EvPartyEndOfMeneState
     {

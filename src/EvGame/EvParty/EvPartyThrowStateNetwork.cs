@@ -13,7 +13,8 @@
 
 #endregion
 
-using static global::Evolution.Evolution; namespace Evolution.EvGame.EvParty
+using static global::Evolution.Evolution;
+namespace Evolution.EvGame.EvParty
 {
     class EvPartyThrowStateNetwork : EvPartyThrowState
     {

@@ -1,4 +1,5 @@
-using static global::Evolution.Evolution; using System;
+using static global::Evolution.Evolution;
+using System;
 
 using Network = Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Input;

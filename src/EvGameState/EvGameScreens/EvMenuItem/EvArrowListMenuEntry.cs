@@ -1,4 +1,5 @@
-using static global::Evolution.Evolution; using System;
+using static global::Evolution.Evolution;
+using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Evolution.EvHelpers;

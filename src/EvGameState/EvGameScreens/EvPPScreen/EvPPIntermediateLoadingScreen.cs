@@ -7,7 +7,8 @@
  * count no longer matches the game type. Both then return to the main menu with its music
  * background.
  */
-using static global::Evolution.Evolution; using System.IO;
+using static global::Evolution.Evolution;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

@@ -12,7 +12,11 @@ using static Evolution.EvGraphics.EvFont;
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 {
     class EvPPPlayerNameScreen : EvMenuScreen
-    { public EvPPPlayerNameScreen() : base(string.Empty) { }
+    {
+        public EvPPPlayerNameScreen()
+            : base(string.Empty)
+        {
+        }
         /// <summary>
         /// Pairs of key name and the text added to the name. Some digit keys add symbols rather
         /// than the digit. The typing loop reads only the first 47 rows.
