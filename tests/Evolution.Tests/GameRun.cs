@@ -29,59 +29,63 @@ namespace Evolution.Tests
 
         public static List<Frame> Play(string a_script)
         {
-            StringWriter l_output = new StringWriter();
-            Host.Input = new StringReader(a_script);
-            Host.Output = l_output;
-            Host.RealTime = false;
-            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
-
-            using (EvPetankParty l_game = new EvPetankParty())
-            {
-                l_game.Run();
-            }
-            Unread = Host.Input.ReadToEnd();
-            return Parse(l_output.ToString());
+            return Run(new StringReader(a_script), new StringWriter(), NewFolder(), null);
         }
 
         /// <summary>
-        /// As Play, but as a new start of the program on this machine: the user data folder is
-        /// a_folder, kept between runs, and the statics a new process starts without are cleared.
+        /// As Play, but the user data folder is a_folder, kept between runs, as a program started
+        /// again on this machine finds it.
         /// </summary>
         public static List<Frame> PlayIn(string a_folder, string a_script)
         {
-            // Set by the last run: the global resources (their first load reads the party
-            // settings) and the storage device chosen then.
-            foreach (string l_name in new[] { "m_global_resources_manager", "m_storage_device" })
-            {
-                typeof(Evolution).GetField(l_name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            }
-            StringWriter l_output = new StringWriter();
-            Host.Input = new StringReader(a_script);
-            Host.Output = l_output;
-            Host.RealTime = false;
-            Host.UserDataFolder = a_folder;
-
-            using (EvPetankParty l_game = new EvPetankParty())
-            {
-                l_game.Run();
-            }
-            Unread = Host.Input.ReadToEnd();
-            return Parse(l_output.ToString());
+            return Run(new StringReader(a_script), new StringWriter(), a_folder, null);
         }
 
         /// <summary>Runs the game as Play does, reading the commands from a_script and printing
         /// into an_output, which the script may look at while the game runs.</summary>
         public static List<Frame> Play(TextReader a_script, StringWriter an_output)
         {
+            return Run(a_script, an_output, NewFolder(), null);
+        }
+
+        /// <summary>
+        /// Plays a_script as Play does, and calls a_on_update from inside the game loop after each
+        /// update, with the simulated seconds since the start: for tests that set up or read the
+        /// running game.
+        /// </summary>
+        public static List<Frame> Play(string a_script, Action<double> a_on_update)
+        {
+            return Run(new StringReader(a_script), new StringWriter(), NewFolder(), a_on_update);
+        }
+
+        static string NewFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>One start of the program, as a new process makes it.</summary>
+        static List<Frame> Run(TextReader a_script, StringWriter an_output, string a_folder, Action<double> a_on_update)
+        {
+            // Left by the last run: the global resources (their first load reads the party
+            // settings) and the storage device chosen then.
+            foreach (string l_name in new[] { "m_global_resources_manager", "m_storage_device" })
+            {
+                typeof(Evolution).GetField(l_name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
             Host.Input = a_script;
             Host.Output = an_output;
             Host.RealTime = false;
-            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
+            Host.UserDataFolder = a_folder;
 
             using (EvPetankParty l_game = new EvPetankParty())
             {
+                if (a_on_update != null)
+                {
+                    l_game.Components.Add(new Hook(l_game, a_on_update));
+                }
                 l_game.Run();
             }
+            Unread = a_script.ReadToEnd();
             return Parse(an_output.ToString());
         }
 
@@ -103,28 +107,6 @@ namespace Evolution.Tests
                 }
             }
             return l_frames;
-        }
-
-        /// <summary>
-        /// Plays a_script as Play does, and calls a_on_update from inside the game loop after each
-        /// update, with the simulated seconds since the start: for tests that set up or read the
-        /// running game.
-        /// </summary>
-        public static List<Frame> Play(string a_script, Action<double> a_on_update)
-        {
-            StringWriter l_output = new StringWriter();
-            Host.Input = new StringReader(a_script);
-            Host.Output = l_output;
-            Host.RealTime = false;
-            Host.UserDataFolder = Path.Combine(Path.GetTempPath(), "evolution-tests-" + Guid.NewGuid().ToString("N"));
-
-            using (EvPetankParty l_game = new EvPetankParty())
-            {
-                l_game.Components.Add(new Hook(l_game, a_on_update));
-                l_game.Run();
-            }
-            Unread = Host.Input.ReadToEnd();
-            return Parse(l_output.ToString());
         }
 
         class Hook : Microsoft.Xna.Framework.GameComponent
