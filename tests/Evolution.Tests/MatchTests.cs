@@ -13,7 +13,7 @@ namespace Evolution.Tests
         static string PressAUntilTheEnd()
         {
             StringBuilder l_script = new StringBuilder();
-            for (int i = 0; i < 1500; i++)
+            for (int i = 0; i < 2000; i++)
             {
                 l_script.Append("pad A\nwait 1.5\n");
             }
