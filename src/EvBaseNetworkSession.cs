@@ -1,13 +1,10 @@
 using System;
 using Evolution.EvGraphics;
-
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Content;
-
-
 using Evolution.EvGame;
 using Evolution.EvGraphics.EvParticles;
 using System.IO;
@@ -17,7 +14,6 @@ using Microsoft.Xna.Framework.Net;
 
 using Evolution.EvGameState;
 using Evolution.EvGameState.EvNetworkScreens;
-
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Evolution

@@ -1,7 +1,6 @@
 using Evolution.EvGraphics.EvParticles;
 using Evolution.EvGame.EvParty;
 using Evolution.EvSettings;
-
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 

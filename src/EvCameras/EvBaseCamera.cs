@@ -1,5 +1,4 @@
 using System;
-
 using Evolution.EvInput;
 
 using Microsoft.Xna.Framework;

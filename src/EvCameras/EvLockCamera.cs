@@ -10,12 +10,9 @@ using Evolution.EvGraphics;
 using System;
 using Evolution.EvHelpers;
 using Evolution.EvInput;
-
 using Evolution.EvPhysics;
 using Microsoft.Xna.Framework.Input;
-
 using Evolution.EvGame;
-
 
 namespace Evolution.EvCameras
 {

@@ -5,7 +5,6 @@ namespace Evolution.EvGame
     using global::Evolution.EvGraphics.EvParticles;
     using global::Evolution.EvGame.EvParty;
     using EvolvA;
-
     using global::Evolution.EvPhysics;
     using global::Evolution.EvSound;
     using Microsoft.Xna.Framework;

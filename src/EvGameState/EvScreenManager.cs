@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using System.Diagnostics;
 using Evolution.EvHelpers;
-
-
 using Evolution.EvGame.EvParty;
 
 namespace Evolution.EvGameState

@@ -4,8 +4,6 @@ using System.Reflection;
 
 using EvolvA;
 
-
-
 using Evolution.EvInput;
 
 using Microsoft.Xna.Framework;

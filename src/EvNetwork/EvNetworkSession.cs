@@ -21,7 +21,6 @@ using Evolution.EvInput;
 using EvolvA;
 using Evolution.EvGame.EvParty;
 
-
 namespace Evolution.EvNetwork
 {
     #region EvNetworkSession

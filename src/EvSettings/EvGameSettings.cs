@@ -11,7 +11,6 @@ using Evolution.EvGameState;
 using Evolution.EvHelpers;
 using static Evolution.EvHelpers.EvSkinnedModelHelper;
 
-
 namespace Evolution.EvSettings
 {
     /// <summary>

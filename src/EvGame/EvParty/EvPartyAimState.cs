@@ -2,14 +2,8 @@ using static global::Evolution.Evolution;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-
-
 using Evolution.EvCameras;
 using Evolution.EvInput;
-
-
-
-
 using Microsoft.Xna.Framework.Input;
 using Evolution.EvGameState;
 using Evolution.EvGameState.EvGameScreens;

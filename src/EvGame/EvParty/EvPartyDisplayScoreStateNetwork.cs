@@ -6,7 +6,6 @@
  */
 using static global::Evolution.Evolution;
 using Evolution.EvHelpers;
-
 using Evolution.EvNetwork;
 using Evolution.EvGameState;
 

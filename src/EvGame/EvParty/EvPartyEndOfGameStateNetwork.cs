@@ -1,7 +1,6 @@
 using static global::Evolution.Evolution;
 using Evolution.EvGameState.EvGameScreens;
 using NetWork = Microsoft.Xna.Framework.Net;
-
 using Microsoft.Xna.Framework.Input;
 
 namespace Evolution.EvGame.EvParty

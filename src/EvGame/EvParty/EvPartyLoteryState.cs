@@ -1,5 +1,4 @@
 using Evolution;
-
 using Evolution.EvCameras;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,6 +1,5 @@
 using Evolution;
 using Evolution.EvCameras;
-
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

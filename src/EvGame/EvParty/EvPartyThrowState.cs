@@ -9,8 +9,6 @@
 
 using static global::Evolution.Evolution;
 using Evolution.EvCameras;
-
-
 using Evolution.EvSound;
 
 #endregion

@@ -1,7 +1,5 @@
 
-
 using Evolution.EvCameras;
-
 using Evolution.EvPhysics;
 
 using Microsoft.Xna.Framework;

@@ -9,10 +9,7 @@ using Evolution;
 using Evolution.EvHelpers;
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Evolution.EvGame;
-
 using Evolution.EvInput;
-
-
 using Evolution.EvGame.EvParty;
 using Evolution.EvNetwork;
 using Microsoft.Xna.Framework.GamerServices;

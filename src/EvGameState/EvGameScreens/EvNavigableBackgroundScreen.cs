@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 
 using Evolution.EvHelpers;
 using Evolution.EvInput;
-
 using Evolution.EvGame;
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 

@@ -4,8 +4,6 @@ using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Evolution;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Content;
-
-
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

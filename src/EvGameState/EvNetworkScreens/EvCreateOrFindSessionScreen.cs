@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Evolution.EvNetwork;
 using Evolution.EvGameState.EvGameScreens;
 using Evolution.EvGame.EvParty;
-
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Evolution.EvGameState.EvGameScreens.EvPPScreen;
 

@@ -10,7 +10,6 @@ using Evolution.EvNetwork;
 using Evolution.EvGame.EvParty;
 using Evolution.EvGraphics;
 
-
 namespace Evolution.EvGameState.EvNetworkScreens
 {
     /// <summary>

@@ -11,10 +11,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Evolution.EvHelpers;
 using Evolution.EvGraphics;
 using Evolution.EvGame;
-
 using Evolution.EvInput;
-
-
 
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 {

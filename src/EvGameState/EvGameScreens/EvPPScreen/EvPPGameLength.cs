@@ -1,10 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Evolution;
-
-
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
-
 using Evolution.EvHelpers;
 using Evolution.EvGame.EvParty;
 

@@ -18,7 +18,6 @@ using Evolution.EvHelpers;
 using EvolvA;
 using Evolution.EvGame;
 using Evolution.EvGame.EvParty;
-
 using Evolution.EvNetwork;
 
 namespace Evolution.EvGameState.EvGameScreens.EvPPScreen

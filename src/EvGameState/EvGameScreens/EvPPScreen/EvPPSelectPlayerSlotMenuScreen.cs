@@ -3,7 +3,6 @@ using Evolution.EvHelpers;
 using Microsoft.Xna.Framework.Graphics;
 using EvolvA;
 using Evolution.EvGraphics;
-
 using Evolution.EvGameState.EvGameScreens.EvMenuItem;
 using Microsoft.Xna.Framework.Input;
 
