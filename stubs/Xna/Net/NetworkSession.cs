@@ -370,7 +370,7 @@ namespace Microsoft.Xna.Framework.Net
                 m_session_state = NetworkSessionState.Lobby;
                 if (m_is_host)
                 {
-                    SendToClients(FrameKind.State, (w) => w.Write((int)m_session_state), null);
+                    SendToClients(FrameKind.State, (w) => w.Write((int)m_session_state));
                 }
             }
         }
@@ -388,7 +388,7 @@ namespace Microsoft.Xna.Framework.Net
             {
                 if (m_session_state != NetworkSessionState.Ended)
                 {
-                    SendToClients(FrameKind.Ended, (w) => w.Write((int)NetworkSessionEndReason.HostEndedSession), null);
+                    SendToClients(FrameKind.Ended, (w) => w.Write((int)NetworkSessionEndReason.HostEndedSession));
                 }
                 foreach (Connection l_client in m_clients)
                 {
@@ -420,7 +420,7 @@ namespace Microsoft.Xna.Framework.Net
                 if (m_clients.Remove(l_link))
                 {
                     RemoveGamer(l_link.Gamer);
-                    SendToClients(FrameKind.GamerLeft, (w) => w.Write(l_link.Gamer.Id), null);
+                    SendToClients(FrameKind.GamerLeft, (w) => w.Write(l_link.Gamer.Id));
                 }
                 l_link.Close();
                 return;
@@ -493,7 +493,7 @@ namespace Microsoft.Xna.Framework.Net
                     w.Write(l_each.Gamertag);
                 }
             });
-            SendToClients(FrameKind.GamerJoined, (w) => { w.Write(l_gamer.Id); w.Write(gamertag); }, null);
+            SendToClients(FrameKind.GamerJoined, (w) => { w.Write(l_gamer.Id); w.Write(gamertag); });
             m_clients.Add(link);
             AddGamer(l_gamer);
         }
@@ -680,14 +680,11 @@ namespace Microsoft.Xna.Framework.Net
             writer.Write(data);
         }
 
-        void SendToClients(FrameKind kind, Action<BinaryWriter> fill, Connection except)
+        void SendToClients(FrameKind kind, Action<BinaryWriter> fill)
         {
             foreach (Connection l_client in m_clients)
             {
-                if (l_client != except)
-                {
-                    l_client.Send(kind, fill);
-                }
+                l_client.Send(kind, fill);
             }
         }
 
