@@ -114,7 +114,7 @@ namespace Evolution.EvCameras
         public Vector3 Position { get { return m_position; } set { m_position = value; } }
 
         public Vector3 Forward { get { return m_inv_view_matrix.Forward; } }
-        public Vector3 Up { get { return m_view_matrix.Up; } }
+        public Vector3 Up { get { return m_inv_view_matrix.Up; } }
         public Matrix ViewMatrix { get { return m_view_matrix; } }
         public Matrix ProjectionMatrix { get { return m_projection_matrix; } }
 
