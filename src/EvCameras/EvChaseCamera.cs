@@ -74,9 +74,9 @@ namespace Evolution.EvCameras
             // Apply acceleration
             Vector3 force = -m_stiffness * stretch - m_damping * m_velocity;
             Vector3 accel = force / mass;
-            // Only the velocity is updated here. Applying it to the position is left to the base
-            // update.
+            // The velocity is updated and then applied to the position.
             m_velocity += accel * elapsed_game_time_in_seconds;
+            m_position += m_velocity * elapsed_game_time_in_seconds;
 
             base.UpdateInternals();
         }
