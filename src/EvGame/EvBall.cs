@@ -534,7 +534,10 @@ namespace Evolution.EvGame
             {
                 this.m_magic_ball_sound_cue = Evolution.SoundManager.Play2DCue("jackToBall");
             }
-            this.m_magic_attract_pig_emitter.Start(this.Position);
+            if (this.m_magic_attract_pig_emitter != null)
+            {
+                this.m_magic_attract_pig_emitter.Start(this.Position);
+            }
         }
 
         private void StartMagicBallExplosive()
@@ -615,8 +618,14 @@ namespace Evolution.EvGame
             {
                 Evolution.SoundManager.Play2DCue("megaBigBall");
             }
-            this.m_team_ball_emitter.Stop();
-            this.m_team_big_ball_emitter.Start(this.Position);
+            if (this.m_team_ball_emitter != null)
+            {
+                this.m_team_ball_emitter.Stop();
+            }
+            if (this.m_team_big_ball_emitter != null)
+            {
+                this.m_team_big_ball_emitter.Start(this.Position);
+            }
         }
 
         private void StartMagicBallRepulsor()
@@ -651,7 +660,10 @@ namespace Evolution.EvGame
             // AddRegularForces adds this extra floor drag for the heavy type too, so each rebuild
             // of the forces keeps it.
             Evolution.PhysicWorld.AddForceOnBody(this.m_collision_sphere.m_body, Evolution.PhysicWorld.DragOnFloorHeavyBall);
-            this.m_magic_heavy_emitter.Start(this.Position);
+            if (this.m_magic_heavy_emitter != null)
+            {
+                this.m_magic_heavy_emitter.Start(this.Position);
+            }
         }
 
         internal void StartMagicBallEffectInHand()
