@@ -1736,6 +1736,7 @@ namespace Evolution.EvGame.EvParty
                 }
                 if (m_nearest_balls_list.Count > 0)
                 {
+                    EvBall.JackPosition = m_jack.Position;
                     m_nearest_balls_list.Sort();
 
 
@@ -1837,6 +1838,7 @@ namespace Evolution.EvGame.EvParty
                 if (m_nearest_balls_list.Count > 0)
                 {
 
+                    EvBall.JackPosition = m_jack.Position;
                     m_nearest_balls_list.Sort();
 
                     int i;
