@@ -28,6 +28,7 @@ namespace Evolution.EvGame.EvParty
         {
             // Reset on each Start so replaying the intro waits for its music again.
             m_music_started = false;
+            m_start_mene_music = null;
             base.Start();
 
             m_party.ResetScore();
