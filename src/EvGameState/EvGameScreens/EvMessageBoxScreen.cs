@@ -210,7 +210,7 @@ namespace Evolution.EvGameState.EvGameScreens
             else
                 FontManager.DrawString(GlobalResourcesManager.EscKey, SPRITE_SIZE, ResourcePetanque.Back, a_buttons_pos, l_color, 1, 1.0f);
 
-            m_cancel_clickable_rect = new Rectangle((int)a_buttons_pos.X, (int)a_buttons_pos.Y, (int)(l_select_button_width), (int)(SPRITE_SIZE * GlobalResourcesManager.ScreensFont.MeasureString(ResourcePetanque.Back).Y));
+            m_cancel_clickable_rect = new Rectangle((int)a_buttons_pos.X, (int)a_buttons_pos.Y, (int)(l_cancel_button_width), (int)(SPRITE_SIZE * GlobalResourcesManager.ScreensFont.MeasureString(ResourcePetanque.Back).Y));
             EvMathHelper.GetSpriteRectangleAndPositionAccordingToResolution(ref m_cancel_clickable_rect, true);
 
             // Mouse clicks are tested each Update, straight after the rectangles are rebuilt for
@@ -233,6 +233,9 @@ namespace Evolution.EvGameState.EvGameScreens
         {
             // Acts when the button is released over the rectangle, not when it is pressed; Select
             // is tested first.
+            if (!IsActive)
+                return;
+
             if (m_select_clickable_rect.Contains(EvMouse.MousePos) && EvMouse.LeftButtonJustReleased)
             {
                 if (m_accepted_event != null)
