@@ -73,7 +73,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                 if (Evolution.IsDefaultPadValidLiveAccount())
                 {
                     Evolution.FontManager.DrawString(Evolution.GlobalResourcesManager.XButton, 0.5f, ResourcePetanque.BuyTheGame, EvMessagePositionHelper.m_menu_B_button_messages_pos, screen_font_color, 1, 1f);
-                    Vector2 buy_the_game_dim = Evolution.FontManager.MeasureSecondFontString(ResourcePetanque.Back);
+                    Vector2 buy_the_game_dim = Evolution.FontManager.MeasureSecondFontString(ResourcePetanque.BuyTheGame);
                     // The hit area starts at the prompt position, raised by an eighth of the
                     // button height. It spans half the button width plus the measured text width
                     // and is half a button high. It is then converted to the current resolution.
@@ -82,7 +82,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                 }
 
                 Evolution.FontManager.DrawString(Evolution.GlobalResourcesManager.AButton, 0.5f, ResourcePetanque.Back, EvMessagePositionHelper.m_menu_A_button_messages_pos, screen_font_color, 1, 1f);
-                Vector2 back_dim = Evolution.FontManager.MeasureSecondFontString(ResourcePetanque.Select);
+                Vector2 back_dim = Evolution.FontManager.MeasureSecondFontString(ResourcePetanque.Back);
                 // This is the same layout as the rectangle above, built around the A button
                 // prompt.
                 m_clickable_ok = new Rectangle((int)EvMessagePositionHelper.m_menu_A_button_messages_pos.X, (int)EvMessagePositionHelper.m_menu_A_button_messages_pos.Y - Evolution.GlobalResourcesManager.BButton.Height / 8, (int)(Evolution.GlobalResourcesManager.AButton.Width * 0.5f + back_dim.X), (int)(Evolution.GlobalResourcesManager.AButton.Height * 0.5f));
