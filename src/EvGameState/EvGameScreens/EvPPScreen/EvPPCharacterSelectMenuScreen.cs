@@ -542,7 +542,14 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 					
 					if(edited_entry.UpdateSelectHumanDifficultyMouseInput() == EvCharacterMenuEntry.EvCharacterEntryClickable.CLICKABLE_CANCEL)
 					{
-						edited_entry.ClothesChoosen = false;
+						if(edited_entry.ReadyToPlay)
+						{
+							this.Ready = false;
+						}
+						else
+						{
+							edited_entry.ClothesChoosen = false;
+						}
 					}
 				}
 				else
