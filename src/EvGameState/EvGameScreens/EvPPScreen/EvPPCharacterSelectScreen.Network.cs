@@ -905,6 +905,10 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             for (int i = 0; i < m_clients_connected.Length; ++i)
             {
                 lMessage.Write(m_clients_connected[i]);
+                if (m_clients_connected[i] == true)
+                {
+                    lMessage.Write(ScreenManager.PartyGlobal.m_networked_player_name[i + 1]);
+                }
             }
             m_windows_net_session.SendOrderedMessage(lMessage,a_connection);
         }
