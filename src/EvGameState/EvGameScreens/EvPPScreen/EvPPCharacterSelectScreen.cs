@@ -231,9 +231,8 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             for (int i = 0; i < m_characters_list.Count; ++i)
             {
                 m_characters_list[i].Update(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
-                // The ball menu gets the focus flag in both positions, so it never sees the
-                // covered-by-another-screen flag.
-                m_ball_list[i].Update(a_game_time, an_other_screen_has_focus, an_other_screen_has_focus);
+                // The ball menu gets the same focus and covered flags as the character menu.
+                m_ball_list[i].Update(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
             }
         }
 
