@@ -19,7 +19,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         }
         /// <summary>
         /// Pairs of key name and the text added to the name. Some digit keys add symbols rather
-        /// than the digit. The typing loop reads only the first 47 rows.
+        /// than the digit. The typing loop reads every row.
         /// </summary>
         public string[,] KeyConvert = 
         {	// Keyboard Key, Converted Key
@@ -152,9 +152,8 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 
                     foreach (Keys key in m_key_map)
                     {
-                        // 47 is the number of rows in KeyConvert. Adding a row needs this bound
-                        // changed too.
-                        for (int i = 0; i < 47; i++)
+                        // The bound follows the number of rows in KeyConvert.
+                        for (int i = 0; i < KeyConvert.GetLength(0); i++)
                         {
                             // A key counts only on the frame it goes down. The break stops one key
                             // from matching two rows.
