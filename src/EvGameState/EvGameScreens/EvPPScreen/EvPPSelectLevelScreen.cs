@@ -360,11 +360,9 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                 }
             }
 
-            // Base update runs a second time, without any condition, just below.
+            // Base update runs only while the screen is idle and not connecting.
             if (!m_client_is_connecting && !m_party_game_type_msg_received)
                 base.Update(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
-
-            base.Update(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
         }
 
         public override void UpdateInput(EvGameScreenInputState an_input_state)
@@ -519,10 +517,12 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             }
             catch (NetworkException e)
             {
+                m_client_is_connecting = false;
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
             }
             catch (GamerPrivilegeException e)
             {
+                m_client_is_connecting = false;
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
             }
         }
@@ -541,10 +541,12 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             }
             catch (NetworkException e)
             {
+                m_client_is_connecting = false;
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
             }
             catch (GamerPrivilegeException e)
             {
+                m_client_is_connecting = false;
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
             }
         }
