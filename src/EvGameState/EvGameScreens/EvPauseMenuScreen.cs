@@ -84,9 +84,9 @@ namespace Evolution.EvGameState.EvGameScreens
         //Celle là quand c'est l'hote qui revient au lobby
         private void OnReturnToLobbyEntrySelected( object a_sender, EventArgs an_arg )
         {
-            // EndGame is called only when the session state is already Lobby. In any other state,
+            // EndGame is called only when the session state is Playing. In any other state,
             // choosing this entry does nothing.
-            if( m_network_session.SessionState == NetworkSessionState.Lobby )
+            if( m_network_session.SessionState == NetworkSessionState.Playing )
             {
                 m_network_session.EndGame();
             }
