@@ -24,6 +24,7 @@ namespace Evolution.EvGameState.EvNetworkScreens
 
         private bool m_party_game_type_msg_received;
         private bool m_client_is_connecting;
+        private AvailableNetworkSessionCollection m_available_sessions;
 
         /// <summary>
         /// Constructor.
@@ -235,8 +236,9 @@ namespace Evolution.EvGameState.EvNetworkScreens
         void JoinFirstAvailableSession(AvailableNetworkSessionCollection availableSessions)
         {
             // Callers only pass a collection with at least one entry, so index 0 exists. The
-            // collection is not disposed here because the join still uses one of its sessions.
+            // collection is kept until the join completes because the join still uses one of its sessions.
             AvailableNetworkSession availableSession = availableSessions[0];
+            m_available_sessions = availableSessions;
 
             try
             {
@@ -249,12 +251,23 @@ namespace Evolution.EvGameState.EvNetworkScreens
             catch (NetworkException exc)
             {
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(exc));
             }
             catch (GamerPrivilegeException exc)
             {
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(exc));
+            }
+        }
+
+        private void DisposeAvailableSessions()
+        {
+            if (m_available_sessions != null)
+            {
+                m_available_sessions.Dispose();
+                m_available_sessions = null;
             }
         }
 
@@ -292,12 +305,16 @@ namespace Evolution.EvGameState.EvNetworkScreens
         /// </summary>
         public override void Update(GameTime a_game_time, bool an_other_screen_has_focus, bool a_covered_by_another_screen)
         {
-            // Screen updates, including menu input, only run on the XBOX network types. On any
-            // other network type this screen does nothing each frame.
+            // XBOX network handling only runs on the XBOX network types. On any other network
+            // type only the base screen update runs each frame.
             if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.XBOX_link
             || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.XBOX_live)
             {
                 UpdateXBOXNetwork(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
+            }
+            else
+            {
+                base.Update(a_game_time, an_other_screen_has_focus, a_covered_by_another_screen);
             }
         }
 
@@ -358,6 +375,7 @@ namespace Evolution.EvGameState.EvNetworkScreens
             {
                 m_party_game_type_msg_received = false;
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
             }
         }
         #endregion
