@@ -45,7 +45,7 @@ namespace Evolution.EvGraphics
             // Load throws on a null content manager, so the registration below is never reached.
             Load(a_content);
 
-            if (a_content == null)
+            if (a_content != null)
             {
                 Evolution.RegisterGraphicContent(this);
             }
