@@ -294,12 +294,11 @@ namespace Evolution.EvGraphics.EvParticles
 
         public override void Draw(GameTime gameTime)
         {
-            // A lost dynamic buffer, as after a device reset, is rebuilt by reloading content,
-            // which also reloads the settings and reallocates the particle array.
+            // A lost dynamic buffer, as after a device reset, is refilled from the particle
+            // array, which still holds every slot.
             if (m_vertex_buffer.IsContentLost)
             {
-                UnloadContent();
-                LoadContent();
+                m_vertex_buffer.SetData(0, m_particles_array, 0, m_particles_array.Length, 32, SetDataOptions.NoOverwrite);
             }
 
             // The camera matrices are pushed every draw, even when nothing ends up drawn.
