@@ -99,10 +99,10 @@ namespace Evolution.EvGraphics.EvPostEffects
                     new Rectangle(0, 0, m_first_render_target.Width, m_first_render_target.Height),
                     Color.White);
 
-                // The effect is ended before the sprite batch is flushed, unlike the other passes.
-                m_horizontal_gaussian_blur_effect.End();
-                m_horizontal_gaussian_blur_effect.CurrentTechnique.Passes[0].End();
+                // The sprite batch is flushed before the effect is ended, like the other passes.
                 m_scene_sprite_batch.End();
+                m_horizontal_gaussian_blur_effect.CurrentTechnique.Passes[0].End();
+                m_horizontal_gaussian_blur_effect.End();
 
                 // Copies the horizontal result back into the first target so it can be viewed
                 // alone.
@@ -134,9 +134,9 @@ namespace Evolution.EvGraphics.EvPostEffects
                        new Rectangle(0, 0, m_second_render_target.Width, m_second_render_target.Height),
                        Color.White);
 
-                    m_vertical_gaussian_blur_effect.End();
-                    m_vertical_gaussian_blur_effect.CurrentTechnique.Passes[0].End();
                     m_scene_sprite_batch.End();
+                    m_vertical_gaussian_blur_effect.CurrentTechnique.Passes[0].End();
+                    m_vertical_gaussian_blur_effect.End();
                 }
                 
                 // Draw on back buffer
@@ -157,12 +157,12 @@ namespace Evolution.EvGraphics.EvPostEffects
                     new Rectangle(0, 0, m_resolve_target.Width, m_resolve_target.Height),
                     Color.White);
 
+                m_scene_sprite_batch.End();
                 if (m_draw_final_glow)
                 {
                     m_combine_glow_effect.CurrentTechnique.Passes[0].End();
                     m_combine_glow_effect.End();
                 }
-                m_scene_sprite_batch.End();
             }
         }
 
@@ -359,6 +359,8 @@ namespace Evolution.EvGraphics.EvPostEffects
             if (a_sender == m_resolve_target)
             {
                 m_resolve_target.Dispose();
+                m_first_render_target.Dispose();
+                m_second_render_target.Dispose();
 
                 CreatesTargets();
             }
