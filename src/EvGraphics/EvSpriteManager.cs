@@ -47,8 +47,8 @@ namespace Evolution.EvGraphics
                 // skipped without error.
                 if (m_texture != null && m_texture.XnaTexture != null && m_color.A != 0)
                 {
-                    // The stored blend mode is not passed here; every sprite is drawn with the
-                    // batch state set in Begin.
+                    // The stored blend mode is not passed here; it is applied by the Begin call
+                    // in Draw, which every sprite is drawn with.
                     a_sprite_batch.Draw(
                         m_texture.XnaTexture,
                         m_destination_rectangle,
@@ -208,12 +208,19 @@ namespace Evolution.EvGraphics
             // the batch when nothing was added.
             if (m_sprites_list.Count == 0)
                 return;
-            // All queued sprites share one Begin/End pair, so they are submitted as a single batch
-            // per frame.
-            m_sprite_batch.Begin();
+            // Consecutive sprites sharing a blend mode share one Begin/End pair; a new pair starts
+            // whenever the blend mode changes.
+            SpriteBlendMode current_blend_mode = m_sprites_list[0].m_blend_mode;
+            m_sprite_batch.Begin(current_blend_mode);
             for (int sprite_index = 0; sprite_index < m_sprites_list.Count; sprite_index++)
             {
                 EvSpriteToRender to_render = m_sprites_list[sprite_index];
+                if (to_render.m_blend_mode != current_blend_mode)
+                {
+                    m_sprite_batch.End();
+                    current_blend_mode = to_render.m_blend_mode;
+                    m_sprite_batch.Begin(current_blend_mode);
+                }
                 to_render.Render(m_sprite_batch);
             }
             m_sprite_batch.End();

@@ -15,6 +15,10 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
+        public void Begin(SpriteBlendMode blendMode)
+        {
+        }
+
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode)
         {
         }
