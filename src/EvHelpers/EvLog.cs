@@ -30,7 +30,7 @@ namespace Evolution.EvHelpers
         {
              try
             {
-                FileStream logFile = EvFileHelper.OpenFileForCurrentPlayer(m_log_file_name, FileMode.Create, FileAccess.Write);
+                FileStream logFile = EvFileHelper.OpenFileForCurrentPlayer(m_log_file_name, FileMode.OpenOrCreate, FileAccess.Write);
 
                 // create the streamwriter from scratch or reuse existing file
                 if (logFile.Length == 0)
