@@ -77,6 +77,9 @@ namespace Evolution.EvHelpers {
                 }
                 if (EvKeyboard.IsJustPressedWithCtrlLeft(Keys.F)) {
                     this.Visible = !this.Visible;
+                    if (this.Visible) {
+                        Reset(a_game_time);
+                    }
                 }
                 if (EvKeyboard.IsJustPressed(Keys.Add)) {
                     m_sleeping_time++;
