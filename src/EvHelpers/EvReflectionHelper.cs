@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -37,8 +38,13 @@ namespace Evolution.EvHelpers {
         /// read.
         /// </summary>
         static bool m_parse_settings;
+        /// <summary>
+        /// Objects on the current path of the recursive walk.
+        /// </summary>
+        static List<object> m_visited;
 
         static EvReflectionHelper() {
+            m_visited = new List<object>();
             m_current_selection = 0;
             m_current_selection_has_changed = true;
             m_step_value = 0.1f;
@@ -142,9 +148,13 @@ namespace Evolution.EvHelpers {
                 // Only primitive-like types, enums and strings reach the drawing branch.
                 if (fi[i].FieldType.BaseType != typeof(System.ValueType) &&
                     fi[i].FieldType != typeof(string) && !fi[i].FieldType.IsEnum) {
-                    // A null reference here reaches GetType inside the recursive call and throws.
+                    // Null references and objects already on the current path are not walked.
                     object o = fi[i].GetValue(an_object);
-                    ParseFields(ref o, ref a_position, ref a_field_count);
+                    if (o != null && !m_visited.Any(v => ReferenceEquals(v, o))) {
+                        m_visited.Add(o);
+                        ParseFields(ref o, ref a_position, ref a_field_count);
+                        m_visited.RemoveAt(m_visited.Count - 1);
+                    }
                 }
                 if (fi[i].FieldType.BaseType == typeof(System.ValueType) || fi[i].FieldType.IsEnum
                     || fi[i].FieldType == typeof(string)) {
@@ -180,6 +190,8 @@ namespace Evolution.EvHelpers {
                 a_position.Y += Evolution.FontManager.SecondHeight * m_font_size;
                 int size = 0;
                 object o = an_object;
+                m_visited.Clear();
+                m_visited.Add(o);
                 ParseFields(ref o, ref a_position, ref size);
                 // Clamping after the walk means that pressing Down past the end keeps the last
                 // entry selected from the next frame on.
