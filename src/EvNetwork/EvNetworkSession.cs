@@ -338,6 +338,8 @@ namespace Evolution.EvNetwork
             // UpdateNetwork does nothing. The message shown is the one recorded by OnSessionEnd or
             // by a NetworkException. A null or empty message, as recorded for ClientSignedOut,
             // shows nothing, and ?. skips the display when no service was found.
+            if (m_network_session == null)
+            { return; }
             m_network_session.Dispose();
             m_network_session = null;
             if (!string.IsNullOrEmpty(m_end_session_message))
@@ -352,14 +354,16 @@ namespace Evolution.EvNetwork
         public static void LeaveSession(EvScreenManager a_screen_manager)
         {
             // Only the first EvNetworkSession among the game components is handled, because of the
-            // break below. Its session must be attached, since IsHost is read from
-            // m_network_session directly.
+            // break below. When its session is no longer attached, nothing is asked.
             foreach (IGameComponent l_component in a_screen_manager.Game.Components)
             {
                 EvNetworkSession l_session = l_component as EvNetworkSession;
 
                 if (l_session != null)
                 {
+                    if (l_session.m_network_session == null)
+                    { break; }
+
                     string l_message = null;
 
                     if (l_session.m_network_session.IsHost)
@@ -621,11 +625,12 @@ namespace Evolution.EvNetwork
         /// </summary>
         internal void SendOrderedMessage(EvNetMessage msg, NetworkGamer networkGamer)
         {
-            // Every local gamer sends the shared packet writer's current content, reliably and in
-            // order, to the one given gamer; an attached session is required.
+            // The first local gamer sends the shared packet writer's current content, reliably
+            // and in order, to the one given gamer; an attached session is required.
             foreach (LocalNetworkGamer l_gamer in m_network_session.LocalGamers)
             {
                 l_gamer.SendData(EvNetMessage.m_packet_writer, SendDataOptions.ReliableInOrder, networkGamer);
+                break;
             }
         }
 
@@ -634,11 +639,19 @@ namespace Evolution.EvNetwork
         /// </summary>
         internal void SendOrderedMessageExceptTo(EvNetMessage msg, NetworkGamer networkGamer)
         {
-            // Uses the SendData overload without a recipient, so the shared packet writer's
-            // content goes to every gamer in the session.
+            // The shared packet writer's content is copied and the writer emptied, then the first
+            // local gamer sends the copy to every remote gamer except the given one.
+            System.IO.MemoryStream l_stream = (System.IO.MemoryStream)EvNetMessage.m_packet_writer.BaseStream;
+            byte[] l_data = l_stream.ToArray();
+            l_stream.SetLength(0);
             foreach (LocalNetworkGamer l_gamer in m_network_session.LocalGamers)
             {
-                l_gamer.SendData(EvNetMessage.m_packet_writer, SendDataOptions.ReliableInOrder);
+                foreach (NetworkGamer l_recipient in m_network_session.RemoteGamers)
+                {
+                    if (l_recipient != networkGamer)
+                    { l_gamer.SendData(l_data, SendDataOptions.ReliableInOrder, l_recipient); }
+                }
+                break;
             }
         }
 
@@ -680,6 +693,7 @@ namespace Evolution.EvNetwork
                     {
                         l_gamer.SendData(EvNetMessage.m_packet_writer, SendDataOptions.ReliableInOrder, m_network_session.Host);
                     }
+                    break;
                 }
             }
         }
@@ -702,6 +716,7 @@ namespace Evolution.EvNetwork
                 {
                     l_gamer.SendData(EvNetMessage.m_packet_writer, SendDataOptions.Reliable, m_network_session.Host);
                 }
+                break;
             }
         }
 

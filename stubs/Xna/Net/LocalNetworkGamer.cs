@@ -31,6 +31,12 @@ namespace Microsoft.Xna.Framework.Net
             Session.Send(this, data.TakeData(), recipient);
         }
 
+        /// <summary>Sends the bytes to one gamer.</summary>
+        public void SendData(byte[] data, SendDataOptions options, NetworkGamer recipient)
+        {
+            Session.Send(this, data, recipient);
+        }
+
         /// <summary>Puts the oldest packet into the reader; sender is that gamer's entry in AllGamers.</summary>
         public int ReceiveData(PacketReader data, out NetworkGamer sender)
         {

@@ -316,6 +316,11 @@ namespace Microsoft.Xna.Framework.Net
             get { return m_local_gamers_view; }
         }
 
+        public GamerCollection<NetworkGamer> RemoteGamers
+        {
+            get { return new GamerCollection<NetworkGamer>(m_all_gamers.FindAll((g) => !g.IsLocal)); }
+        }
+
         public NetworkGamer Host
         {
             get { return m_host; }
