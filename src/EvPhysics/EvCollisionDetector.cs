@@ -49,8 +49,9 @@ namespace Evolution.EvPhysics
                         (a_data.m_friction + a_box.Friction) / 2, (a_data.m_restitution + a_box.Restitution) / 2);
 
                     a_data.AddContacts(new_contact);
+                    result++;
 
-                    if (result == a_data.m_contacts_left)
+                    if (a_data.m_contacts_left == 0)
                         return result;
                 }
             }
@@ -111,7 +112,7 @@ namespace Evolution.EvPhysics
             contact.m_contact_normal = centre - closestPtWorld;
             contact.m_contact_normal.Normalise();
             contact.m_contact_point = closestPtWorld;
-            contact.m_penetration = -System.Math.Sqrt(dist) - a_sphere.m_radius;
+            contact.m_penetration = a_sphere.m_radius - System.Math.Sqrt(dist);
             contact.SetBodyData(ref a_sphere.m_body, ref a_box.m_body,
                 (a_box.Friction + a_sphere.Friction) / 2,
                 (a_sphere.Restitution + a_box.Restitution) / 2, EContactType.SPHERE_BOX_CONTACT);
