@@ -68,6 +68,7 @@ namespace Evolution.EvPhysics
         {
             m_body.Position = position;
             m_body.Orientation = orientation;
+            m_body.Velocity = velocity;
 
             m_radius = radius;
 
