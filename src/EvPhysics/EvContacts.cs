@@ -391,7 +391,7 @@ namespace Evolution.EvPhysics
 				contact_tangent[0].Y = 0;
 				contact_tangent[0].Z = -m_contact_normal.X * s;
 
-				contact_tangent[1].X = m_contact_normal.Y * contact_tangent[0].X;
+				contact_tangent[1].X = m_contact_normal.Y * contact_tangent[0].Z;
 				contact_tangent[1].Y = m_contact_normal.Z * contact_tangent[0].X - m_contact_normal.X * contact_tangent[0].Z;
 				contact_tangent[1].Z = -m_contact_normal.Y * contact_tangent[0].X;
 			}
