@@ -105,7 +105,7 @@ namespace Evolution.EvPhysics
 
 		double GetDeterminant()
 		{
-			return m8 * m5 * m2 +
+			return -m8 * m5 * m2 +
 			m4 * m9 * m2 +
 			m8 * m1 * m6 -
 			m0 * m9 * m6 -
