@@ -256,10 +256,6 @@ namespace Evolution.EvPhysics
             // 0.5, two half-second steps scale speed by the same amount as one one-second step.
             m_angular_velocity *= (double)(System.Math.Pow(m_angular_damping, a_dtime));
 
-            // Apply drag.
-            m_velocity *= (double)(System.Math.Pow(m_linear_damping, a_dtime));
-            m_angular_velocity *= (double)(System.Math.Pow(m_angular_damping, a_dtime));
-
             // Update position
             m_position.AddScaledVector(ref m_velocity, a_dtime);
 
