@@ -19,10 +19,12 @@ namespace Evolution.EvSettings
             // directories and write files (ie. Xbox 360 without storage device)
             try
             {
-                Stream SettingsStream = File.Create(a_filename);
-                XmlSerializer Writer = new XmlSerializer(a_class_type);
-                Writer.Serialize(SettingsStream, this);
-                SettingsStream.Close();
+                using (Stream SettingsStream = File.Create(a_filename))
+                {
+                    XmlSerializer Writer = new XmlSerializer(a_class_type);
+                    Writer.Serialize(SettingsStream, this);
+                    SettingsStream.Close();
+                }
             }
             catch (System.Exception e)
             {
@@ -45,11 +47,13 @@ namespace Evolution.EvSettings
                 {
                     // Only InvalidOperationException is caught, which is what XmlSerializer throws
                     // for malformed content; I/O exceptions propagate.
-                    Stream SettingsStream = File.OpenRead(filename);
-                    XmlSerializer Reader = new XmlSerializer(a_class_type);
-                    object settings = Reader.Deserialize(SettingsStream);
-                    SettingsStream.Close();
-                    return settings;
+                    using (Stream SettingsStream = File.OpenRead(filename))
+                    {
+                        XmlSerializer Reader = new XmlSerializer(a_class_type);
+                        object settings = Reader.Deserialize(SettingsStream);
+                        SettingsStream.Close();
+                        return settings;
+                    }
                 }
                 catch (System.InvalidOperationException e)
                 {
