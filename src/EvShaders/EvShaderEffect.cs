@@ -102,6 +102,7 @@ namespace Evolution.EvShaders
             try
             {
                 m_effect = a_content_manager.Load<Effect>(Path.Combine(EvDirectories.ContentShaderDirectory, m_shader_content_name));
+                GetParameters();
             }
             catch (Exception e)
             {
