@@ -272,10 +272,14 @@ namespace Evolution.EvSound
         {
             try
             {
-                // Only a music cue that is still playing is stopped; others are simply replaced.
-                if (m_music_cue != null && !m_music_cue.IsDisposed && m_music_cue.IsPlaying)
+                // Only a music cue that is still playing is stopped; the previous cue is then disposed.
+                if (m_music_cue != null && !m_music_cue.IsDisposed)
                 {
-                    m_music_cue.Stop(AudioStopOptions.Immediate);
+                    if (m_music_cue.IsPlaying)
+                    {
+                        m_music_cue.Stop(AudioStopOptions.Immediate);
+                    }
+                    m_music_cue.Dispose();
                     m_music_cue = null;
                 }
 
