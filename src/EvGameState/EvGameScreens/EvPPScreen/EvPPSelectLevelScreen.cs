@@ -52,6 +52,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 
         bool m_party_game_type_msg_received;
         bool m_client_is_connecting;
+        AvailableNetworkSessionCollection m_available_sessions;
 
 
         public EvPPSelectLevelScreen(EvScreenManager a_screen_manager)
@@ -531,6 +532,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         {
             // The caller only passes a collection that is not empty, so index 0 exists.
             AvailableNetworkSession availableSession = available_sessions[0];
+            m_available_sessions = available_sessions;
             try
             {
                 IAsyncResult asyncResult = NetworkSession.BeginJoin(availableSession, null, null);
@@ -542,12 +544,23 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             catch (NetworkException e)
             {
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
             }
             catch (GamerPrivilegeException e)
             {
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
                 ScreenManager.AddScreen(new EvNetworkErrorScreen(e));
+            }
+        }
+
+        void DisposeAvailableSessions()
+        {
+            if (m_available_sessions != null)
+            {
+                m_available_sessions.Dispose();
+                m_available_sessions = null;
             }
         }
 
@@ -578,6 +591,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                 // SERVER_SEND_GAME_TYPE, which sets the received flag again.
                 m_party_game_type_msg_received = false;
                 m_client_is_connecting = false;
+                DisposeAvailableSessions();
             }
         }
 
