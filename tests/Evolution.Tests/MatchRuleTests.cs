@@ -349,5 +349,34 @@ namespace Evolution.Tests
             Assert.Equal(50, l_v1 - l_v0, 3);
             Assert.True(l_balls[1].m_body.Position.X - l_balls[0].m_body.Position.X >= 16);
         }
+
+        [Fact]
+        public void ARollingBallIsDampedOnceAStepAndTheWoodPushesOutABallThatSinksIntoIt()
+        {
+            EvCollisionSphere l_rolling = new EvCollisionSphere();
+            l_rolling.SetState(0.007, 8, new EvPhysicVector3(0, 100, 0), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, 0.5, 0.5, 0.5);
+            l_rolling.m_body.Awake = true;
+            l_rolling.m_body.AddVelocity(new EvPhysicVector3(100, 0, 0));
+            l_rolling.m_body.Integrate(1);
+            // A damping of 0.5 halves the speed over one second.
+            Assert.Equal(50, l_rolling.m_body.Velocity.X, 3);
+
+            // The lower board of the far end, as the match lays it, and a ball at rest 2 units into it.
+            EvPhysicWorld l_world = new EvPhysicWorld(100);
+            EvCollisionBox l_wood = new EvCollisionBox();
+            l_wood.SetState(new EvPhysicVector3(0, 10, 857), EvPhysicQuaternion.IDENTITY, new EvPhysicVector3(300, 10, 10), EvPhysicVector3.ZERO, 0);
+            l_world.m_boxes_list.Add(l_wood);
+            EvCollisionSphere l_ball = new EvCollisionSphere();
+            l_ball.SetState(0.007, 8, new EvPhysicVector3(0, 10, 841), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, 1, 0.5, 0.5);
+            l_ball.m_body.Awake = true;
+            l_world.m_balls_list.Add(l_ball);
+
+            for (int i = 0; i < 10; i++)
+            {
+                l_world.StepPhysics(0.004);
+            }
+
+            Assert.True(l_ball.m_body.Position.Z <= 839.01, "ball at z " + l_ball.m_body.Position.Z);
+        }
     }
 }
