@@ -68,7 +68,7 @@ namespace Evolution
                     networkSessionProperties[1] = (int)a_screen_manager.PartyGlobal.m_game_mode;
                     networkSessionProperties[2] = (int)a_screen_manager.PartyGlobal.m_game_length;
                     networkSessionProperties[3] = (int)a_screen_manager.PartyGlobal.m_difficulty_level;
-                    networkSessionProperties[4] = (int)a_screen_manager.PartyGlobal.m_choosen_level;
+                    networkSessionProperties[4] = a_screen_manager.PartyGlobal.m_choosen_level;
                     // Allows one local gamer, a maximum of game type times 2 gamers, and no
                     // private slots.
                     IAsyncResult result = NetworkSession.BeginCreate(

@@ -431,8 +431,8 @@ namespace Evolution
                 Rectangle l_dest_rectangle = new Rectangle( a_point.X, a_point.Y, m_HUD_texture_ON.TextureRectangle.Width, m_HUD_texture_ON.TextureRectangle.Height );
                 // Scales the pastille around its centre: with width 100 and scale 0.8 the new
                 // width is 80 and X moves right by 10.
-                float l_new_width = (float)l_dest_rectangle.Width * a_scale_factor;
-                float l_new_height = (float)l_dest_rectangle.Height * a_scale_factor;
+                float l_new_width = l_dest_rectangle.Width * a_scale_factor;
+                float l_new_height = l_dest_rectangle.Height * a_scale_factor;
                 l_dest_rectangle.X += (int)( (float)( l_dest_rectangle.Width - l_new_width ) / 2f );
                 l_dest_rectangle.Y += (int)( (float)( l_dest_rectangle.Height - l_new_height ) / 2f );
                 l_dest_rectangle.Width = (int)l_new_width;

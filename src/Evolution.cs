@@ -696,7 +696,7 @@ namespace Evolution
                     // The device is cleared first, so a cancelled or failed selection leaves
                     // SavePartySettings with no device to write to.
                     m_storage_device = null;
-                    m_state_ob_storage = (object)"GetDevice for Player One";
+                    m_state_ob_storage = "GetDevice for Player One";
                     Microsoft.Xna.Framework.GamerServices.Guide.BeginShowStorageDeviceSelector(Evolution.m_default_player_index, Evolution.GetDevice, Evolution.m_state_ob_storage);
                 }
             }

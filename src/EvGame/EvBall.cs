@@ -94,8 +94,8 @@ namespace Evolution.EvGame
             // The body is woken before velocity is added, and the sphere is marked active, so the
             // next physics step moves it.
             this.m_collision_sphere.m_body.Awake = true;
-            this.m_collision_sphere.m_body.AddVelocity(new EvPhysicVector3((double) speed.X, (double) speed.Y, (double) speed.Z));
-            this.m_collision_sphere.m_body.AddAngularVelocity(new EvPhysicVector3((double) an_angular_speed.X, (double) an_angular_speed.Y, (double) an_angular_speed.Z));
+            this.m_collision_sphere.m_body.AddVelocity(new EvPhysicVector3(speed.X, speed.Y, speed.Z));
+            this.m_collision_sphere.m_body.AddAngularVelocity(new EvPhysicVector3(an_angular_speed.X, an_angular_speed.Y, an_angular_speed.Z));
             this.m_collision_sphere.Activated = true;
             if (this.m_trail_emitter != null)
             {
@@ -152,7 +152,7 @@ namespace Evolution.EvGame
             // The collision radius is the model radius times the current scale, so the physics
             // sphere matches the rendered size. The same ang_velocity zero vector is passed for
             // both vector arguments.
-            this.m_collision_sphere = Evolution.AddPhysicObject(a_mass, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3((double) a_position.X, (double) a_position.Y, (double) a_position.Z), new EvPhysicQuaternion((double) an_orientation.W, (double) an_orientation.X, (double) an_orientation.Y, (double) an_orientation.Z), ang_velocity, false, ang_velocity, (double) this.m_linear_damping, (double) this.m_friction, (double) this.m_restitution);
+            this.m_collision_sphere = Evolution.AddPhysicObject(a_mass, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3(a_position.X, a_position.Y, a_position.Z), new EvPhysicQuaternion(an_orientation.W, an_orientation.X, an_orientation.Y, an_orientation.Z), ang_velocity, false, ang_velocity, m_linear_damping, m_friction, m_restitution);
             this.m_party = a_party;
             this.m_out_of_bounds = false;
             this.m_invisible_collision = false;
@@ -349,7 +349,7 @@ namespace Evolution.EvGame
             {
                 a_mass = 0.0025f;
             }
-            this.m_collision_sphere.SetState(a_mass, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3((double) a_start_position.X, (double) a_start_position.Y, (double) a_start_position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, (double) this.m_linear_damping, (double) this.m_friction, (double) this.m_restitution);
+            this.m_collision_sphere.SetState(a_mass, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3(a_start_position.X, a_start_position.Y, a_start_position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
             this.m_collision_sphere.Activated = false;
             // All event handlers are cleared before they are attached again, so repeated resets
             // never leave the same handler bound twice.
@@ -613,7 +613,7 @@ namespace Evolution.EvGame
             this.m_scale_factor *= 3.8f;
             // 0.014 is MASS times BIG_BALL_MASS_FACTOR (0.007 * 2). The ball is placed back at the
             // model position with no velocity.
-            this.m_collision_sphere.SetState(0.014f, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3((double) this.m_model.Position.X, (double) this.m_model.Position.Y, (double) this.m_model.Position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
+            this.m_collision_sphere.SetState(0.014f, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3(m_model.Position.X, m_model.Position.Y, m_model.Position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
             if (Evolution.SoundManager != null)
             {
                 Evolution.SoundManager.Play2DCue("megaBigBall");
@@ -656,7 +656,7 @@ namespace Evolution.EvGame
         {
             // 0.0315 is MASS times MAGIC_HEAVY_MASS_FACTOR (0.007 * 4.5). Because SetState clears
             // the motion, this has to happen before the ball is thrown.
-            this.m_collision_sphere.SetState(0.0315f, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3((double) this.m_model.Position.X, (double) this.m_model.Position.Y, (double) this.m_model.Position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
+            this.m_collision_sphere.SetState(0.0315f, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3(m_model.Position.X, m_model.Position.Y, m_model.Position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
             // AddRegularForces adds this extra floor drag for the heavy type too, so each rebuild
             // of the forces keeps it.
             Evolution.PhysicWorld.AddForceOnBody(this.m_collision_sphere.m_body, Evolution.PhysicWorld.DragOnFloorHeavyBall);
@@ -1330,7 +1330,7 @@ namespace Evolution.EvGame
             this.m_magic_ball_type = magic_ball_type;
             // CalculateDerivedData rebuilds the transform from the new position, which the model
             // then copies. The velocity and the forces are left unchanged.
-            this.m_collision_sphere.m_body.Position = new EvPhysicVector3((double) pos.X, (double) pos.Y, (double) pos.Z);
+            this.m_collision_sphere.m_body.Position = new EvPhysicVector3(pos.X, pos.Y, pos.Z);
             this.m_collision_sphere.m_body.CalculateDerivedData();
             this.m_model.World = this.m_collision_sphere.m_body.Transform.GetXnaMatrix();
             this.m_model.Update();

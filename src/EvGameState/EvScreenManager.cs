@@ -141,7 +141,7 @@ namespace Evolution.EvGameState
         {
             Viewport viewport = GraphicsDevice.Viewport;
             m_sprite_batch.Begin();
-            m_sprite_batch.Draw(Evolution.GlobalResourcesManager.BlankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color((byte)0, (byte)0, (byte)0, (byte)an_alpha));
+            m_sprite_batch.Draw(Evolution.GlobalResourcesManager.BlankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)an_alpha));
             m_sprite_batch.End();
         }
 

@@ -78,10 +78,10 @@ namespace Evolution.EvGraphics
 
             Stopwatch l_sw = Stopwatch.StartNew();
             Trace.WriteLine("******* Start creating animation clip**********");
-            float l_m = (float)l_sw.ElapsedMilliseconds;
+            float l_m = l_sw.ElapsedMilliseconds;
             Trace.WriteLine("******* End creating animation clip********** take " + l_m + " ms");
 
-            l_m = (float)l_sw_total.ElapsedMilliseconds;
+            l_m = l_sw_total.ElapsedMilliseconds;
             Trace.WriteLine("******* End Loading Skinned Model ********** take " + l_m + " ms");
 
         }

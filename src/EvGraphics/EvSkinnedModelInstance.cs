@@ -138,7 +138,7 @@ namespace Evolution.EvGraphics
 		{
 			// Instances share one EvSkinnedModel, so Render writes this instance's world matrix,
 			// bones, lights and textures into it before every draw.
-			m_model = (EvSkinnedModel)EvSkinnedModelManager.GetSkinnedModel((int)m_model_id);
+			m_model = EvSkinnedModelManager.GetSkinnedModel((int)m_model_id);
 
 			EvSkinningData l_skinning_data = m_model.Model.Tag as EvSkinningData;
 			if (l_skinning_data == null)

@@ -25,7 +25,7 @@ namespace Evolution.EvHelpers
             float ratio_derive = Evolution.AspectRatio;
 
             // Postion of the sprite on screen
-            float l_width = (float)Evolution.GameWidth * (float)a_rectangle.Width;
+            float l_width = Evolution.GameWidth * (float)a_rectangle.Width;
             l_width /= BASE_GAME_WIDTH;
             // Below 16:10 the width is also multiplied by the aspect ratio. At 1024x768 (ratio
             // 1.333), a 128-wide sprite gives 102.4, then 136.5, so 136.
@@ -51,7 +51,7 @@ namespace Evolution.EvHelpers
             float l_ratio_derive = Evolution.AspectRatio;
 
             // Get size of the sprite depending on the screen size
-            float l_width = (float)Evolution.GameWidth * (float)a_rectangle.Width;
+            float l_width = Evolution.GameWidth * (float)a_rectangle.Width;
             l_width /= BASE_GAME_WIDTH;
             // The aspect-ratio width adjustment applies only when a_IsRatioCorrect is set;
             // position scaling always applies.
@@ -65,7 +65,7 @@ namespace Evolution.EvHelpers
             a_rectangle.Height = (int)l_height;
 
             // Postion of the sprite on screen
-            Vector2 l_position = new Vector2((float)a_rectangle.X * (float)Evolution.GameWidth, (float)a_rectangle.Y * (float)Evolution.GameHeight);
+            Vector2 l_position = new Vector2(a_rectangle.X * (float)Evolution.GameWidth, a_rectangle.Y * (float)Evolution.GameHeight);
             l_position.X = l_position.X / BASE_GAME_WIDTH;
             l_position.Y = l_position.Y / BASE_GAME_HEIGHT;
 
@@ -81,9 +81,9 @@ namespace Evolution.EvHelpers
         public static void GetPositionAccordingToResolution(ref Vector2 a_position)
         {
             // Postion of the sprite on screen
-            a_position.X = a_position.X * (float)Evolution.GameWidth;
+            a_position.X = a_position.X * Evolution.GameWidth;
             a_position.X = a_position.X / BASE_GAME_WIDTH;
-            a_position.Y = a_position.Y * (float)Evolution.GameHeight;
+            a_position.Y = a_position.Y * Evolution.GameHeight;
             a_position.Y = a_position.Y / BASE_GAME_HEIGHT;
         }
 

@@ -183,7 +183,7 @@ namespace Evolution.EvNetwork
 
                     // Row top: for example, a 720-pixel-high viewport, row 2, a LineSpacing of 40
                     // and scale 1.5 give 144 + 2 × 40 × 1.5 = 264.
-                    position.Y = (((float)Game.GraphicsDevice.Viewport.Height) * MESSAGE_POSITION) + (message.m_position * m_sprite_font.LineSpacing * scale);
+                    position.Y = (Game.GraphicsDevice.Viewport.Height * MESSAGE_POSITION) + (message.m_position * m_sprite_font.LineSpacing * scale);
 
                     Vector2 size_font = m_sprite_font.MeasureString(message.m_message);
                     // With Y zeroed, the origin is the string's top-right corner, so every message

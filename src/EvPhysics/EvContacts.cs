@@ -90,10 +90,10 @@ namespace Evolution.EvPhysics
 					{
 						EvPhysicVector3 target_angular_direction = m_relative_contact_position[i].VectorProduct(ref m_contact_normal);
 						EvPhysicMatrix3 inverse_inertia_tensor = m_bodies[i].InverseInertiaTensorWorld;
-						an_angular_change[i] = inverse_inertia_tensor.Transform(target_angular_direction) * (double)((double)angular_move[i] / (double)angular_inertia[i]);
+						an_angular_change[i] = inverse_inertia_tensor.Transform(target_angular_direction) * (double)(angular_move[i] / angular_inertia[i]);
 					}
 
-					a_linear_change[i] = m_contact_normal * (double)linear_move[i];
+					a_linear_change[i] = m_contact_normal * linear_move[i];
 
 					m_bodies[i].Position += m_contact_normal * linear_move[i];
 					m_bodies[i].Orientation.AddScaledVector(ref an_angular_change[i], 1f);
@@ -212,7 +212,7 @@ namespace Evolution.EvPhysics
 				impulse_contact.Z /= planner_impulse;
 
 				impulse_contact.X = delta_velocity.m0 + delta_velocity.m1 * m_friction * impulse_contact.Y + delta_velocity.m2 * m_friction * impulse_contact.Z;
-				impulse_contact.X = (double)m_desired_delta_velocity / impulse_contact.X;
+				impulse_contact.X = m_desired_delta_velocity / impulse_contact.X;
 				impulse_contact.Y *= m_friction * impulse_contact.X;
 				impulse_contact.Z *= m_friction * impulse_contact.X;
 			}

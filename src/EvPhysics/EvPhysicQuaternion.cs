@@ -36,7 +36,7 @@ namespace Evolution.EvPhysics
 				return;
 			}
 
-			d = ((double)1) / Math.Sqrt(d);
+			d = 1 / Math.Sqrt(d);
 			R *= d;
 			I *= d;
 			J *= d;

@@ -151,9 +151,9 @@ namespace Evolution.EvPhysics
 			double l = Magnitude();
 			if (l > 0)
 			{
-				X *= ((double)1) / l;
-				Y *= ((double)1) / l;
-				Z *= ((double)1) / l;
+				X *= 1 / l;
+				Y *= 1 / l;
+				Z *= 1 / l;
 			}
 		}
 

@@ -251,10 +251,10 @@ namespace Evolution.EvPhysics
             m_angular_velocity.AddScaledVector(ref angularAcceleration, a_dtime);
 
             // Impose drag.
-            m_velocity *= (double)(System.Math.Pow(m_linear_damping, a_dtime));
+            m_velocity *= System.Math.Pow(m_linear_damping, a_dtime);
             // Raising the damping to the power of the step makes the drag time-based: with damping
             // 0.5, two half-second steps scale speed by the same amount as one one-second step.
-            m_angular_velocity *= (double)(System.Math.Pow(m_angular_damping, a_dtime));
+            m_angular_velocity *= System.Math.Pow(m_angular_damping, a_dtime);
 
             // Update position
             m_position.AddScaledVector(ref m_velocity, a_dtime);

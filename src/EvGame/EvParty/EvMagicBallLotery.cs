@@ -344,12 +344,12 @@ namespace Evolution.EvGame.EvParty
 
             magic_position_0 = Vector2.Lerp(magic_position_0, final_position_0, effect_blend);
 
-            Vector2 magic_size_0 = new Vector2(m_magic_balls_sprites_array[(int)m_current_magic_ball].TextureRectangle.Width, m_magic_balls_sprites_array[(int)m_current_magic_ball].TextureRectangle.Height);
+            Vector2 magic_size_0 = new Vector2(m_magic_balls_sprites_array[m_current_magic_ball].TextureRectangle.Width, m_magic_balls_sprites_array[m_current_magic_ball].TextureRectangle.Height);
             Vector2 final_magic_size_0 = new Vector2(a_final_rectangle_0.Width, a_final_rectangle_0.Height);
             magic_size_0 = Vector2.Lerp(magic_size_0, final_magic_size_0, effect_blend);
             Rectangle rectangle0 = new Rectangle((int)magic_position_0.X, (int)magic_position_0.Y, (int)magic_size_0.X, (int)magic_size_0.Y);
-            Color color = new Color((byte)255, (byte)255, (byte)255, a_transition_alpha);
-            m_magic_balls_sprites_array[(int)m_current_magic_ball].RenderOnScreen(rectangle0, color, SpriteBlendMode.AlphaBlend, true);
+            Color color = new Color(255, 255, 255, a_transition_alpha);
+            m_magic_balls_sprites_array[m_current_magic_ball].RenderOnScreen(rectangle0, color, SpriteBlendMode.AlphaBlend, true);
 
             if (m_two_magic_balls)
             {
@@ -357,11 +357,11 @@ namespace Evolution.EvGame.EvParty
                 Vector2 final_position_1 = new Vector2(a_final_rectangle_1.X, a_final_rectangle_1.Y);
                 magic_position_1 = Vector2.Lerp(magic_position_1, final_position_1, effect_blend);
 
-                Vector2 magic_size_1 = new Vector2(m_magic_balls_sprites_array[(int)m_second_current_magic_ball].TextureRectangle.Width, m_magic_balls_sprites_array[(int)m_second_current_magic_ball].TextureRectangle.Height);
+                Vector2 magic_size_1 = new Vector2(m_magic_balls_sprites_array[m_second_current_magic_ball].TextureRectangle.Width, m_magic_balls_sprites_array[m_second_current_magic_ball].TextureRectangle.Height);
                 Vector2 final_magic_size_1 = new Vector2(a_final_rectangle_1.Width, a_final_rectangle_1.Height);
                 magic_size_1 = Vector2.Lerp(magic_size_1, final_magic_size_1, effect_blend);
                 Rectangle rectangle1 = new Rectangle((int)magic_position_1.X, (int)magic_position_1.Y, (int)magic_size_1.X, (int)magic_size_1.Y);
-                m_magic_balls_sprites_array[(int)m_second_current_magic_ball].RenderOnScreen(rectangle1, color, SpriteBlendMode.AlphaBlend, true);
+                m_magic_balls_sprites_array[m_second_current_magic_ball].RenderOnScreen(rectangle1, color, SpriteBlendMode.AlphaBlend, true);
             }
         }
 

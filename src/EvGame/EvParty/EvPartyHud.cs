@@ -197,7 +197,7 @@ namespace Evolution.EvGame.EvParty
             }
             // Tinting with white keeps the texture colours and only applies the fade alpha of the
             // party transition.
-            Color white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+            Color white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
             m_wood_score_texture.RenderOnScreen(rect, white_saturation, SpriteBlendMode.AlphaBlend, false);
 
             Rectangle balls_display_size = m_ball_texture.TextureRectangle;
@@ -341,7 +341,7 @@ namespace Evolution.EvGame.EvParty
         /// </summary>
         private void DrawLittleBuddy()
         {
-            Color white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+            Color white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
             Rectangle size = new Rectangle();
             // The buddy picture follows the sit-play flag: standing texture when it is off,
             // crouching texture when it is on, both anchored at the same point and drawn at their
@@ -951,7 +951,7 @@ namespace Evolution.EvGame.EvParty
                         }
                         else
                         {
-                            white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+                            white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
                         }
                         m_party.MagicBallLotery.GetTexture(m_party.Teams[0].MagicBall)
                             .RenderOnScreen(size, white_saturation, SpriteBlendMode.None, true);
@@ -980,7 +980,7 @@ namespace Evolution.EvGame.EvParty
                         }
                         else
                         {
-                            white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+                            white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
                         }
                         m_party.MagicBallLotery.GetTexture(m_party.Teams[0].SecondMagicBall)
                             .RenderOnScreen(size, white_saturation, SpriteBlendMode.None, true);
@@ -1013,7 +1013,7 @@ namespace Evolution.EvGame.EvParty
                         }
                         else
                         {
-                            white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+                            white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
                         }
                         m_party.MagicBallLotery.GetTexture(m_party.Teams[1].MagicBall)
                             .RenderOnScreen(size, white_saturation, SpriteBlendMode.None, true);
@@ -1042,7 +1042,7 @@ namespace Evolution.EvGame.EvParty
                         }
                         else
                         {
-                            white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+                            white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
                         }
 
                         m_party.MagicBallLotery.GetTexture(m_party.Teams[1].SecondMagicBall)
@@ -1239,7 +1239,7 @@ namespace Evolution.EvGame.EvParty
 
         private void DrawWonSetStars()
         {
-            Color white_saturation = new Color((byte) 255, (byte) 255, (byte) 255, m_party.TransitionAlpha);
+            Color white_saturation = new Color(255, 255, 255, m_party.TransitionAlpha);
             // Each team shows a star once it has won a set.
             if (m_party.TeamHasWonASet(0))
             {

@@ -260,7 +260,7 @@ namespace Evolution.EvGameState.EvGameScreens
                 // The cancel hit box spans the icon at half size plus the caption width. It is
                 // lifted by an eighth of the B button height, so it lines up with the drawn prompt
                 // rather than the raw text position.
-                m_clickable_cancel = new Rectangle( (int)EvMessagePositionHelper.m_menu_B_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_B_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.BButton.Width * SPRITE_SIZE) + ( (float) text_size.X ) ), (int)( (float)Evolution.GlobalResourcesManager.BButton.Height * SPRITE_SIZE ) );
+                m_clickable_cancel = new Rectangle( (int)EvMessagePositionHelper.m_menu_B_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_B_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.BButton.Width * SPRITE_SIZE) + text_size.X), (int)(Evolution.GlobalResourcesManager.BButton.Height * SPRITE_SIZE ) );
                 // The rectangle is built in reference-layout units and converted in place to
                 // screen resolution before mouse hit tests use it.
                 EvMathHelper.GetSpriteRectangleAndPositionAccordingToResolution( ref m_clickable_cancel, true );
@@ -271,7 +271,7 @@ namespace Evolution.EvGameState.EvGameScreens
                 text_size = Evolution.FontManager.MeasureSecondFontString( ResourcePetanque.Select );
                 // The vertical lift uses the B button height here as well, so both prompts share
                 // the same offset.
-                m_clickable_ok = new Rectangle( (int)EvMessagePositionHelper.m_menu_A_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_A_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.AButton.Width * SPRITE_SIZE ) + ( (float) text_size.X ) ), (int)( (float)Evolution.GlobalResourcesManager.AButton.Height * SPRITE_SIZE ) );
+                m_clickable_ok = new Rectangle( (int)EvMessagePositionHelper.m_menu_A_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_A_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.AButton.Width * SPRITE_SIZE ) + text_size.X), (int)(Evolution.GlobalResourcesManager.AButton.Height * SPRITE_SIZE ) );
                 EvMathHelper.GetSpriteRectangleAndPositionAccordingToResolution( ref m_clickable_ok, true );
 
             }
@@ -283,14 +283,14 @@ namespace Evolution.EvGameState.EvGameScreens
                 Vector2 text_size = Evolution.FontManager.MeasureSecondFontString( ResourcePetanque.Back );
                 // On keyboard the hit box width comes from the Escape key sprite, but the lift
                 // still uses the B button height.
-                m_clickable_cancel = new Rectangle( (int)EvMessagePositionHelper.m_menu_B_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_B_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.EscKey.Width * SPRITE_SIZE ) + ( (float) text_size.X ) ), (int)( (float)Evolution.GlobalResourcesManager.EscKey.Height * SPRITE_SIZE ) );
+                m_clickable_cancel = new Rectangle( (int)EvMessagePositionHelper.m_menu_B_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_B_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.EscKey.Width * SPRITE_SIZE ) + text_size.X), (int)(Evolution.GlobalResourcesManager.EscKey.Height * SPRITE_SIZE ) );
                 EvMathHelper.GetSpriteRectangleAndPositionAccordingToResolution( ref m_clickable_cancel, true );
 
                 //---- Bouton ok, Sur PC ----//
                 Evolution.FontManager.DrawString( Evolution.GlobalResourcesManager.EnterKey, SPRITE_SIZE, ResourcePetanque.Select,
                                     EvMessagePositionHelper.m_menu_A_button_messages_pos, alpha_color, 1, 1f );
                 text_size = Evolution.FontManager.MeasureSecondFontString( ResourcePetanque.Select );
-                m_clickable_ok = new Rectangle( (int)EvMessagePositionHelper.m_menu_A_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_A_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.EnterKey.Width * SPRITE_SIZE ) + ( (float) text_size.X ) ), (int)( (float)Evolution.GlobalResourcesManager.EnterKey.Height * SPRITE_SIZE ) );
+                m_clickable_ok = new Rectangle( (int)EvMessagePositionHelper.m_menu_A_button_messages_pos.X, (int)( EvMessagePositionHelper.m_menu_A_button_messages_pos.Y ) - ( Evolution.GlobalResourcesManager.BButton.Height / 8 ), (int)( (float)( Evolution.GlobalResourcesManager.EnterKey.Width * SPRITE_SIZE ) + text_size.X), (int)(Evolution.GlobalResourcesManager.EnterKey.Height * SPRITE_SIZE ) );
                 EvMathHelper.GetSpriteRectangleAndPositionAccordingToResolution( ref m_clickable_ok, true );
 
             }

@@ -111,7 +111,7 @@ namespace Evolution.EvGraphics.EvParticles
         {
             get
             {
-                return (float)m_settings.m_emmission_duration;
+                return m_settings.m_emmission_duration;
             }
         }
 
@@ -122,7 +122,7 @@ namespace Evolution.EvGraphics.EvParticles
         {
             get
             {
-                return (float)m_settings.m_emmiter_life_cycle;
+                return m_settings.m_emmiter_life_cycle;
             }
         }
 
@@ -133,7 +133,7 @@ namespace Evolution.EvGraphics.EvParticles
         {
             get
             {
-                return (bool)m_settings.m_loop;
+                return m_settings.m_loop;
             }
         }
 
@@ -149,7 +149,7 @@ namespace Evolution.EvGraphics.EvParticles
         {
             get
             {
-                return (float)m_settings.m_particle_period;
+                return m_settings.m_particle_period;
             }
         }
 

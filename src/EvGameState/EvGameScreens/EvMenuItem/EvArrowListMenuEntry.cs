@@ -148,7 +148,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
 				if (m_state_bar_text != null)
 				{
 					Vector2 _state_bar_position = Position;
-					_state_bar_position.X = (float)Evolution.GameWidth / 2.0f;
+					_state_bar_position.X = GameWidth / 2.0f;
 				
 					DrawStateText(a_screen, ref _state_bar_position, ref color, res_scale);
 				}

@@ -230,7 +230,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
             float the_pulse = (float)Math.Sin(the_time * 6) + 1;
 
             // The layout is authored for a 720-pixel-high screen; at 1080 pixels the scale is 1.5.
-            float the_res_scale = ((float)a_screen.ScreenManager.GraphicsDevice.Viewport.Height / (float)720);
+            float the_res_scale = (a_screen.ScreenManager.GraphicsDevice.Viewport.Height / (float)720);
 
             float scale = the_res_scale + the_pulse * 0.05f * m_selection_fade;
 

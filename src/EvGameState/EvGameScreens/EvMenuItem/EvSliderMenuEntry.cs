@@ -71,8 +71,8 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
             m_entry_rect = new Rectangle((int)Position.X, (int)Position.Y - (Evolution.GlobalResourcesManager.SliderBackground.Height / 8),
                                         (int)(Evolution.GlobalResourcesManager.SliderBackground.Width * SLIDER_SIZE), (int)size.Y);
 
-            float res_scale_W = (float)Evolution.GameWidth / 1280f;
-            float res_scale_H = (float)Evolution.GameHeight / 720f;
+            float res_scale_W = Evolution.GameWidth / 1280f;
+            float res_scale_H = Evolution.GameHeight / 720f;
 
             // Both axes use the height scale, so bar sizes keep their proportions; at 1920x1080
             // the factor is 1.5 and a 200-pixel bar becomes 300 pixels wide.
@@ -160,7 +160,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
             {
                 // Turns the click position into a 0..1 fraction of the bar width, then maps it
                 // onto min..max.
-                m_current_value = (float)(EvMouse.MousePos.X - m_slider_rectangle.X) / (float)m_slider_rectangle.Width;
+                m_current_value = (EvMouse.MousePos.X - m_slider_rectangle.X) / (float)m_slider_rectangle.Width;
 
                 m_current_value *= m_max_value - m_min_value;
                 m_current_value += m_min_value;

@@ -329,10 +329,10 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             }
             else
             {
-                if (Gamer.SignedInGamers[(PlayerIndex)0] != null)
+                if (Gamer.SignedInGamers[PlayerIndex.One] != null)
                 {
-                    ScreenManager.PartyGlobal.m_player_name = Gamer.SignedInGamers[(PlayerIndex)0].Gamertag;
-                    ScreenManager.PartyGlobal.m_networked_player_name[0] = Gamer.SignedInGamers[(PlayerIndex)0].Gamertag;
+                    ScreenManager.PartyGlobal.m_player_name = Gamer.SignedInGamers[PlayerIndex.One].Gamertag;
+                    ScreenManager.PartyGlobal.m_networked_player_name[0] = Gamer.SignedInGamers[PlayerIndex.One].Gamertag;
                 }
             }
         }
@@ -364,9 +364,9 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
                 }
                 else
                 {
-                    if (Gamer.SignedInGamers[(PlayerIndex)0] != null)
+                    if (Gamer.SignedInGamers[PlayerIndex.One] != null)
                     {
-                        m_characters_list[0].MenuTitle = Resource.ServerName + Gamer.SignedInGamers[(PlayerIndex)0].Gamertag;
+                        m_characters_list[0].MenuTitle = Resource.ServerName + Gamer.SignedInGamers[PlayerIndex.One].Gamertag;
                     }
                 }
             }
@@ -1389,9 +1389,9 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         {
             if (ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.XBOX_link || ScreenManager.PartyGlobal.m_network_type == EvPartyGlobal.EvPartyNetworkType.XBOX_live)
             {
-                if (Gamer.SignedInGamers[(PlayerIndex)0] != null)
+                if (Gamer.SignedInGamers[PlayerIndex.One] != null)
                 {
-                    ScreenManager.PartyGlobal.m_player_name = Gamer.SignedInGamers[(PlayerIndex)0].Gamertag;
+                    ScreenManager.PartyGlobal.m_player_name = Gamer.SignedInGamers[PlayerIndex.One].Gamertag;
                 }
             }
 

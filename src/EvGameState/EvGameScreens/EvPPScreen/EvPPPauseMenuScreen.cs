@@ -91,7 +91,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             sprite_batch.Begin();
             // The source rectangle was cropped to the screen ratio, so the texture fills the
             // viewport without stretching.
-            sprite_batch.Draw(m_background_texture, viewport_rectangle, src_rectangle, new Color((byte)255, (byte)255, (byte)255, alpha), 0.0f, Vector2.Zero, SpriteEffects.None, 0.0f);
+            sprite_batch.Draw(m_background_texture, viewport_rectangle, src_rectangle, new Color(255, 255, 255, alpha), 0.0f, Vector2.Zero, SpriteEffects.None, 0.0f);
             sprite_batch.End();
 
             // The base menu draws after the background so its entries stay on top.

@@ -248,10 +248,10 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             
             // Positions are authored for 1280x720 and scaled to the viewport. At 1920x1080, X 860
             // becomes 1290 and Y 325 becomes 487.
-            Rectangle arrow_rect1 = new Rectangle((int)(ARROW_POS_X * (((float)a_viewport.Width) / 1280f)),
-                                              (int)(ARROW_POS_Y * (((float)a_viewport.Height) / 720f)),
-                                              (int)(m_arrow.Width * (((float)a_viewport.Width) / 1280f)),
-                                              (int)(m_arrow.Height * (((float)a_viewport.Height) / 720f)));
+            Rectangle arrow_rect1 = new Rectangle((int)(ARROW_POS_X * (a_viewport.Width / 1280f)),
+                                              (int)(ARROW_POS_Y * (a_viewport.Height / 720f)),
+                                              (int)(m_arrow.Width * (a_viewport.Width / 1280f)),
+                                              (int)(m_arrow.Height * (a_viewport.Height / 720f)));
             Rectangle arrow_src_rect1 = new Rectangle(0, 0, this.m_arrow.Width, this.m_arrow.Height);
 
 
@@ -269,7 +269,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 
             // Same size and Y as the next arrow; only X moves. The same texture is drawn mirrored
             // to point left.
-            arrow_rect2.X = (int)(ARROW_2ND_POS_X * (((float)a_viewport.Width) / 1280f));
+            arrow_rect2.X = (int)(ARROW_2ND_POS_X * (a_viewport.Width / 1280f));
 
             arrow_color = new Color(Color.White.R, Color.White.G, Color.White.B, alpha);
 
@@ -416,10 +416,10 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             // visible arrow.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            Rectangle arrow_rect = new Rectangle((int)(ARROW_POS_X * (((float)viewport.Width) / 1280f)),
-                                             (int)(ARROW_POS_Y * (((float)viewport.Height) / 720f)),
-                                             (int)(m_arrow.Width * (((float)viewport.Width) / 1280f)),
-                                             (int)(m_arrow.Height * (((float)viewport.Height) / 720f)));
+            Rectangle arrow_rect = new Rectangle((int)(ARROW_POS_X * (viewport.Width / 1280f)),
+                                             (int)(ARROW_POS_Y * (viewport.Height / 720f)),
+                                             (int)(m_arrow.Width * (viewport.Width / 1280f)),
+                                             (int)(m_arrow.Height * (viewport.Height / 720f)));
 
             // next level Arrow
             if (arrow_rect.Contains(EvMouse.MousePos) && EvMouse.LeftButtonJustReleased)
@@ -434,7 +434,7 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
             }
 
             // previous level Arrow
-            arrow_rect.X = (int)(ARROW_2ND_POS_X * (((float)viewport.Width) / 1280f));
+            arrow_rect.X = (int)(ARROW_2ND_POS_X * (viewport.Width / 1280f));
 
             if (arrow_rect.Contains(EvMouse.MousePos) && EvMouse.LeftButtonJustReleased)
             {
