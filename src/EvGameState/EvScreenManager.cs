@@ -161,7 +161,6 @@ namespace Evolution.EvGameState
         protected override void LoadContent()
         {
             base.LoadContent();
-            ContentManager content = Game.Content;
             if (m_sprite_batch == null)
                 m_sprite_batch = new SpriteBatch(Game.GraphicsDevice);
 

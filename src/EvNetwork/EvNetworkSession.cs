@@ -306,7 +306,6 @@ namespace Evolution.EvNetwork
         {
             // Builds through the private constructor and returns the instance without adding it to
             // Game.Components, so its Update only runs once a caller adds it there.
-            Game l_game = a_screen_manager.Game;
             EvNetworkSession l_session = new EvNetworkSession(a_screen_manager, a_network_session);
             return l_session;
         }

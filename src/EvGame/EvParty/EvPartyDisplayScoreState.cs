@@ -32,8 +32,7 @@ namespace Evolution.EvGame.EvParty
 
         public override void Update()
         {
-            int[] l_score = new int[2];
-            l_score =  m_party.GetMeneScore(true);
+            int[] l_score = m_party.GetMeneScore(true);
 
             m_party.DrawDisplayScoreHUD(l_score, true);
 

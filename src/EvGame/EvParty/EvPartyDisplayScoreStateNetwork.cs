@@ -54,11 +54,10 @@ namespace Evolution.EvGame.EvParty
         /// </summary>
         public override void Update()
         {
-            int[] l_score_array = new int[2];
             // The two scores from GetMeneScore(true) go to the HUD. Its highlighted display is
             // requested only on the host once all clients have reported; clients always pass
             // false.
-            l_score_array = m_party.GetMeneScore(true);
+            int[] l_score_array = m_party.GetMeneScore(true);
 
 
             //Win case : Affichage différent pour les gagnants

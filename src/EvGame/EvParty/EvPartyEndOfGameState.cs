@@ -82,9 +82,7 @@ namespace Evolution.EvGame.EvParty
 
             m_party.DisplayScore();
 
-            // The new array is replaced at once by the value GetMeneScore returns.
-            int[] l_mene_score = new int[2];
-            l_mene_score = m_party.GetMeneScore(false);
+            int[] l_mene_score = m_party.GetMeneScore(false);
 
             m_party.DrawEndOfGameHUD(l_mene_score);
 

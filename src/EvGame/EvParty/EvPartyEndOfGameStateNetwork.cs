@@ -23,8 +23,7 @@ namespace Evolution.EvGame.EvParty
             m_party.DisplayScore();
 
            
-            int[] l_mene_score = new int[2];
-            l_mene_score = m_party.GetMeneScore(false);
+            int[] l_mene_score = m_party.GetMeneScore(false);
 
             m_party.DrawEndOfGameHUD(l_mene_score);
 

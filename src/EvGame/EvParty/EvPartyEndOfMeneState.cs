@@ -93,8 +93,7 @@ namespace Evolution.EvGame.EvParty
         }
 
         public override void Update() {
-            int[] l_mene_score_toattribute = new int[2];
-            l_mene_score_toattribute = m_party.GetMeneScore(false);
+            int[] l_mene_score_toattribute = m_party.GetMeneScore(false);
 
             //decrement time elpased since last score update
             m_remaining_time -= (float)GameTimer.ElapsedGameTime.TotalSeconds;

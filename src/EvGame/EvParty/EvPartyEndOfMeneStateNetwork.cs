@@ -42,10 +42,9 @@ namespace Evolution.EvGame.EvParty
 
         public override void Update()
         {
-            int[] l_score = new int[2];
             // Read once per frame and reused below for the set-score update and the HUD, so both
             // see the same values.
-            l_score = m_party.GetMeneScore(false);
+            int[] l_score = m_party.GetMeneScore(false);
 
             //  --- MENE section ---
             m_remaining_time -= (float)(GameTimer.ElapsedGameTime.TotalSeconds);

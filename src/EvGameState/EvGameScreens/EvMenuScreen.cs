@@ -168,7 +168,6 @@ namespace Evolution.EvGameState.EvGameScreens
         /// </summary>
         public override void Draw( GameTime a_game_time )
         {
-            SpriteFont sprite_font = Evolution.GlobalResourcesManager.ScreensFont;
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
             // Menu positions are fractions of the viewport, so 0.5 and 0.5 put the first entry at

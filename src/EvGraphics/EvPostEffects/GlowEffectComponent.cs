@@ -184,7 +184,6 @@ namespace Evolution.EvGraphics.EvPostEffects
             // offset parameters.
             m_vertical_gaussian_blur_effect = Game.Content.Load<Effect>(Path.Combine(EvDirectories.ContentShaderDirectory, "VerticalGaussianBlur"));
 
-            PresentationParameters pp = GraphicsDevice.PresentationParameters;
             // Targets are created after the effects load; SetSettings uses the first target's
             // size.
             CreatesTargets();

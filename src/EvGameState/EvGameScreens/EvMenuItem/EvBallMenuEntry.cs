@@ -103,7 +103,6 @@ namespace Evolution.EvGameState.EvGameScreens.EvMenuItem
         public override void Draw(EvMenuScreen a_screen, Vector2 a_position, bool an_is_selected, GameTime a_game_time)
         {
             SpriteBatch sprite_batch = a_screen.ScreenManager.ScreensSpriteBatch;
-            SpriteFont sprite_font = GlobalResourcesManager.ScreensSecondFont;
 
             // The model is drawn only when the entry is selected and LoadContent has already run.
             if (an_is_selected && m_model != null)

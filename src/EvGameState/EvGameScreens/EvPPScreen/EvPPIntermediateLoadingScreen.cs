@@ -108,8 +108,6 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
         {
             Viewport l_viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            byte fade = TransitionAlpha;
-
             SpriteBatch l_sb = ScreenManager.ScreensSpriteBatch;
             // The background is stretched over the whole viewport; m_background_texture is read
             // without a null check, so LoadContent must have run first.

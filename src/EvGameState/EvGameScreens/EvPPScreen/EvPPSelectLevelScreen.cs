@@ -159,7 +159,6 @@ namespace Evolution.EvGameState.EvGameScreens.EvPPScreen
 
         public override void Draw(GameTime a_game_time)
         {
-            SpriteFont font = Evolution.GlobalResourcesManager.ScreensFont;
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 position = new Vector2(MenuPositionX * viewport.Width, MenuPositionY * viewport.Height);
 
