@@ -122,7 +122,7 @@ namespace Evolution.EvHelpers
             // Moves the origin from the top-left of the 1280x720 layout to its center and flips Y
             // so up is positive.
             a_position.X -= 640;
-            a_position.Y = 720 - a_position.Y;
+            a_position.Y = BASE_GAME_HEIGHT - a_position.Y;
             a_position.Y -= 360;
             // Both axes use the height ratio, so horizontal scale follows screen height.
             a_position.X *= ratio_x;
@@ -133,7 +133,7 @@ namespace Evolution.EvHelpers
             {
                 // At 1.4 or more, X is divided by (16/9) / aspect ratio. At 16:10 that factor is
                 // 1.111, which pulls X about 10% toward the center.
-                a_position.X /= (1280.0f / 720.0f) / (Evolution.AspectRatio);
+                a_position.X /= (BASE_GAME_WIDTH / BASE_GAME_HEIGHT) / (Evolution.AspectRatio);
             }
         }
 
