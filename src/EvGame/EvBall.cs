@@ -74,7 +74,7 @@ namespace Evolution.EvGame
         private EvParticlesEmitter m_magic_heavy_emitter;
         private EvParticlesEmitter m_magic_heavy_emitter_hand;
         private EvModel m_model;
-        private float m_scale_factor = 2f;
+        private float m_scale_factor = DEFAULT_SCALE;
         private float m_friction = 0.005f;
         private bool m_out_of_bounds;
         private bool m_invisible_collision;
@@ -251,7 +251,7 @@ namespace Evolution.EvGame
             EvPhysicVector3 velocity = this.m_collision_sphere.m_body.Velocity;
             // Linear and angular speeds are added together, so a ball that still spins in place
             // does not yet count as stopped.
-            if ((velocity.Magnitude() + this.m_collision_sphere.m_body.AngularVelocity.Magnitude()) < 0.1f)
+            if ((velocity.Magnitude() + this.m_collision_sphere.m_body.AngularVelocity.Magnitude()) < VELOCITY_THRESHOLD)
             {
                 return true;
             }
@@ -336,13 +336,13 @@ namespace Evolution.EvGame
             // RealSize mode uses the true scale of 1; other modes draw balls at twice that size.
             if (Evolution.ScreenManager.PartyGlobal.m_game_mode == EvPartyGlobal.EvPartyGameMode.RealSize)
             {
-                this.m_scale_factor = 1f;
+                this.m_scale_factor = REAL_SIZE_SCALE;
             }
             else
             {
-                this.m_scale_factor = 2f;
+                this.m_scale_factor = DEFAULT_SCALE;
             }
-            double a_mass = 0.007f;
+            double a_mass = MASS;
             // The jack is the only body given the lighter mass, and OnCollideBall relies on that
             // mass to tell jack contacts apart.
             if (this.Body == this.m_party.Jack.Body)
@@ -527,8 +527,8 @@ namespace Evolution.EvGame
             // The limit and the power are set after the force is added to the jack, which works
             // only if the force is read each step and not copied when added.
             Evolution.PhysicWorld.AttractorForce.AttractorDistanceLimit = float.MaxValue;
-            Evolution.PhysicWorld.AttractorForce.AttractorPower = 280f;
-            this.m_magic_ball_duration = 4f;
+            Evolution.PhysicWorld.AttractorForce.AttractorPower = MAGIC_ATTRACT_JACK_POWER;
+            this.m_magic_ball_duration = MAGIC_ATTRACT_JACK_DURATION;
             this.m_magic_ball_effect_started = true;
             if (Evolution.SoundManager != null)
             {
@@ -549,9 +549,9 @@ namespace Evolution.EvGame
                 {
                     ball.Body.Awake = true;
                     EvPhysicVector3 force = ball.Body.Position - this.Body.Position;
-                    double magnitude = force.Magnitude() * 3.8f;
+                    double magnitude = force.Magnitude() * MAGIC_FORCE_DISTANCE_COEFFICIENT;
                     force.Normalise();
-                    force *= 500f;
+                    force *= MAGIC_EXPLOSIVE_FORCE;
                     // Dividing by the scaled distance makes the push fall off with range: with a
                     // gap of 10 the factor is 500 / (10 * 3.8), about 13.2, times 500 for a force
                     // near 6579, while a gap of 100 gives about 658. A ball lying on the same
@@ -569,7 +569,7 @@ namespace Evolution.EvGame
             {
                 Evolution.SoundManager.Play2DCue("explosiveBall");
             }
-            EvCameraManager.StartCameraShake(2.5f, 25f, 50f, 3.5f, 7);
+            EvCameraManager.StartCameraShake(SHAKE_EXPLOSIVE_DURATION, SHAKE_EXPLOSIVE_AMPLITUDE, SHAKE_EXPLOSIVE_PULSATION, SHAKE_EXPLOSIVE_DEADENING, 7);
             if (this.m_magic_explosive_emitter != null)
             {
                 this.m_magic_explosive_emitter.Start(this.Position);
@@ -583,8 +583,8 @@ namespace Evolution.EvGame
             // Since both sides are this ball's radius, a mate stops being pulled at two of this
             // radius, which fits only balls of the same size.
             Evolution.PhysicWorld.AttractorForce.MinDistanceToAttract = (float)(this.Radius + this.Radius);
-            Evolution.PhysicWorld.AttractorForce.AttractorDistanceLimit = 350f;
-            Evolution.PhysicWorld.AttractorForce.AttractorPower = 130f;
+            Evolution.PhysicWorld.AttractorForce.AttractorDistanceLimit = MAGIC_MAGNET_DISTANCE_LIMIT;
+            Evolution.PhysicWorld.AttractorForce.AttractorPower = MAGIC_MAGNET_POWER;
             foreach (EvBall ball in ballsOnField)
             {
                 // The magnet pulls only balls of this ball's own team; the repulsor below pushes
@@ -594,7 +594,7 @@ namespace Evolution.EvGame
                     Evolution.PhysicWorld.AddForceOnBody(ball.Body, Evolution.PhysicWorld.AttractorForce);
                 }
             }
-            this.m_magic_ball_duration = 3f;
+            this.m_magic_ball_duration = MAGIC_MAGNET_DURATION;
             this.m_magic_ball_effect_started = true;
             if (Evolution.SoundManager != null)
             {
@@ -610,7 +610,7 @@ namespace Evolution.EvGame
         {
             // The multiplication is applied to the current scale, so 2 becomes 7.6, or 3.8 in
             // RealSize mode. Reset puts the scale back.
-            this.m_scale_factor *= 3.8f;
+            this.m_scale_factor *= MAGIC_BIG_SCALE;
             // 0.014 is MASS times BIG_BALL_MASS_FACTOR (0.007 * 2). The ball is placed back at the
             // model position with no velocity.
             this.m_collision_sphere.SetState(0.014f, ((double) this.m_model.Radius) * this.m_scale_factor, new EvPhysicVector3(m_model.Position.X, m_model.Position.Y, m_model.Position.Z), EvPhysicQuaternion.IDENTITY, EvPhysicVector3.ZERO, m_linear_damping, m_friction, m_restitution);
@@ -632,8 +632,8 @@ namespace Evolution.EvGame
         {
             EvBall[] ballsOnField = this.m_party.GetBallsOnField();
             Evolution.PhysicWorld.RepulseBodyForce.RepulsorPosition = this.Body.Position;
-            Evolution.PhysicWorld.RepulseBodyForce.RepulsorDistanceLimit = 175f;
-            Evolution.PhysicWorld.RepulseBodyForce.RepulsorPower = 75f;
+            Evolution.PhysicWorld.RepulseBodyForce.RepulsorDistanceLimit = MAGIC_REPULSOR_DISTANCE_LIMIT;
+            Evolution.PhysicWorld.RepulseBodyForce.RepulsorPower = MAGIC_REPULSOR_POWER;
             foreach (EvBall ball in ballsOnField)
             {
                 if (((ball != null) && (ball != this)) && (ball.m_team_number != this.m_team_number))
@@ -858,7 +858,7 @@ namespace Evolution.EvGame
                     {
                         Evolution.SoundManager.Play3DCue("superHeavyBall", this);
                     }
-                    EvCameraManager.StartCameraShake(1f, 10f, 30f, 3f, 2);
+                    EvCameraManager.StartCameraShake(SHAKE_HEAVY_DURATION, SHAKE_HEAVY_AMPLITUDE, SHAKE_HEAVY_PULSATION, SHAKE_HEAVY_DEADENING, EvBaseCamera.SHAKE_ON_Y);
                 }
                 else if (this.m_magic_ball_type == EvMagicBallLotery.EvMagicBallType.MAGIC_BALL_EXPLOSIV)
                 {
