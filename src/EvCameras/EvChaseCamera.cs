@@ -83,13 +83,13 @@ namespace Evolution.EvCameras
         
         private void UpdatePositions()
         {
-            Matrix roation_matrix;
+            Matrix translation_matrix;
 
             // target le joueur si le player est la cible sinon target sur le camera_target
-            if (m_target != null){ roation_matrix = Matrix.CreateTranslation(m_target.Position); }
-            else{ roation_matrix = Matrix.CreateTranslation(m_target_position); }
+            if (m_target != null){ translation_matrix = Matrix.CreateTranslation(m_target.Position); }
+            else{ translation_matrix = Matrix.CreateTranslation(m_target_position); }
 
-            m_desired_position = Vector3.Transform(m_camera_offset, roation_matrix);
+            m_desired_position = Vector3.Transform(m_camera_offset, translation_matrix);
         }
         
         public void UpdateTargetPosition()
