@@ -60,10 +60,6 @@ namespace Evolution.EvResources
         #region Textures
         private Texture2D m_blank_texture = null;
 
-        /// <summary>
-        /// Several icon fields below are filled from the same asset as a gamepad button, so the
-        /// keyboard and mouse properties may show the same image as the pad ones.
-        /// </summary>
         private Texture2D m_A_button;
         private Texture2D m_enter_key;
 
@@ -360,20 +356,18 @@ namespace Evolution.EvResources
             m_left_thumbstick_left_right_button = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, LEFT_THUMBSTICK_LEFT_RIGHT_BUTTON_NAME));
             m_right_thumbstick_button = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, RIGHT_THUMBSTICK_BUTTON_NAME));
 
-            // Mouse and keyboard icons are loaded from the same asset names as the pad buttons;
-            // ContentManager caches by name, so they share those textures.
-            m_mouse_move = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, LEFT_THUMBSTICK_BUTTON_NAME));
-            m_mouse_wheel = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, RIGHT_THUMBSTICK_BUTTON_NAME));
-            m_mouse_left = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, A_BUTTON_NAME));
-            m_mouse_right = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, B_BUTTON_NAME));
-            m_mouse_middle = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, Y_BUTTON_NAME));
+            m_mouse_move = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, MOUSE_MOUVE_NAME));
+            m_mouse_wheel = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, MOUSE_WHEEL_NAME));
+            m_mouse_left = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, MOUSE_LEFT_NAME));
+            m_mouse_right = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, MOUSE_RIGHT_NAME));
+            m_mouse_middle = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, MOUSE_MIDDLE_NAME));
 
-            m_enter_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, A_BUTTON_NAME));
-            m_esc_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, B_BUTTON_NAME));
-            m_space_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, X_BUTTON_NAME));
-            m_up_down_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, LEFT_THUMBSTICK_UP_DOWN_BUTTON_NAME));
-            m_left_right_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, LEFT_THUMBSTICK_LEFT_RIGHT_BUTTON_NAME));
-            m_ctrl_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, Y_BUTTON_NAME));
+            m_enter_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, ENTER_KEY_NAME));
+            m_esc_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, ESC_KEY_NAME));
+            m_space_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, SPACE_KEY_NAME));
+            m_up_down_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, UP_DOWN_KEY_NAME));
+            m_left_right_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, LEFT_RIGHT_KEY_NAME));
+            m_ctrl_key = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, CTRL_KEY_NAME));
             
             // Check
             m_check_on = m_content_manager.Load<Texture2D>(Path.Combine(EvDirectories.ContentTextureButtonsDirectory, CHECK_ON_NAME));
