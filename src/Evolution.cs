@@ -715,6 +715,7 @@ namespace Evolution
             {
                 StorageDevice device = Guide.EndShowStorageDeviceSelector(result);
                 Evolution.m_storage_device = device;
+                EvFileHelper.XnaUserStorageDevice = device;
 
                 // Settings load only if a connected device was chosen and the default pad is the
                 // gamer at slot One. The same test gates saving, so load and save use the same

@@ -20,6 +20,10 @@ namespace Evolution.EvHelpers
 			{
 				return m_xna_storage_device;
 			}
+			set
+			{
+				m_xna_storage_device = value;
+			}
 		}
 
 		public static FileStream OpenFileForCurrentPlayer(string a_file_name, FileMode a_file_mode, FileAccess a_file_access)
